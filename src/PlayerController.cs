@@ -40,10 +40,10 @@ public class PlayerController : MonoBehaviour
     Spine.Skeleton skeleton;
     Vector3 positionSpawnBoom;
     public delegate void PlayerWin();
-    public static event PlayerWin eventPlayerWin;
-    public static event PlayerWin eventCallBoss;
+    public static PlayerWin eventPlayerWin;
+    public static PlayerWin eventCallBoss;
     public delegate void TotalBoomChange();
-    public static event TotalBoomChange eventTotalBoomChange;
+    public static TotalBoomChange eventTotalBoomChange;
     private void Awake()
     {
         // Runs in Awake so gravity starts ramping before Start. It steps 0.5 per frame-length wait

@@ -18,7 +18,7 @@ public class PlayerGetItem : MonoBehaviour
     public PlayerMoverment playerMoverment;
     public PlayerCheckEnemyBack playerCheckEnemyBack;
     public delegate void TotalBoomChange();
-    public static event TotalBoomChange eventTotalBoomChange;
+    public static TotalBoomChange eventTotalBoomChange;
     private void OnTriggerEnter2D(Collider2D other)
     {
         if (other.tag == "Item")

@@ -26,9 +26,9 @@ public class PlayerHealth : MonoBehaviour
     Spine.AnimationState animationState;
     MaterialPropertyBlock block;
     public delegate void HealthChange();
-    public static event HealthChange eventHealthChange;
+    public static HealthChange eventHealthChange;
     public delegate void PlayerDie();
-    public static event PlayerDie eventPlayerDie;
+    public static PlayerDie eventPlayerDie;
     void Start()
     {
         startHealth = dataPlayer.health;

@@ -156,6 +156,13 @@ public class SelectLevel : MonoBehaviour
     }
     private void EventAds()
     {
+        rewardBasedVideo.OnAdLoaded += HandleRewardBasedVideoLoaded;
+        rewardBasedVideo.OnAdFailedToLoad += HandleRewardBasedVideoFailedToLoad;
+        rewardBasedVideo.OnAdOpening += HandleRewardBasedVideoOpened;
+        rewardBasedVideo.OnAdStarted += HandleRewardBasedVideoStarted;
+        rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewarded;
+        rewardBasedVideo.OnAdClosed += HandleRewardBasedVideoClosed;
+        rewardBasedVideo.OnAdLeavingApplication += HandleRewardBasedVideoLeftApplication;
     }
 
     private void HandleRewardBasedVideoLoaded(object sender, EventArgs args)
@@ -196,6 +203,8 @@ public class SelectLevel : MonoBehaviour
 
     private void RequestRewardBasedVideo()
     {
+        rewardBasedVideo = RewardBasedVideoAd.Instance;
+        rewardBasedVideo.LoadAd(new AdRequest.Builder().Build(), "ca-app-pub-3940256099942544/5224354917");
     }
 
     //Tab on character tap in selectchar panel

@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.EventSystems: empty, only so the scripts' using line compiles.
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem
+    {
+    }
+}
