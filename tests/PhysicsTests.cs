@@ -1,0 +1,58 @@
+using UnityEngine;
+using Xunit;
+
+public class PhysicsTests
+{
+    [Fact]
+    public void KnifeSoldierLandsOnTheGroundThenWalksToThePlayerAndStopsInRange()
+    {
+        Play.Level(1);
+        EnemyHealth soldier = Play.Enemy("EnemyKnife");
+        Rigidbody2D body = soldier.GetComponent<Rigidbody2D>();
+        Assert.Equal(5, body.gravityScale);
+        Play.Do("wait 0.5");
+        Assert.Equal(0, body.gravityScale);
+        Assert.Equal(0.8f, soldier.transform.position.y, 2);
+        Assert.Equal(12, soldier.transform.position.x, 2);
+
+        Play.Player.transform.position = new Vector3(5, 0.8f, 0);
+        Play.Do("wait 4");
+        // It stops once its centre is within its attack range of the player's near side.
+        float range = Assets.enemies["knife"].maxDistanceAttack;
+        Assert.InRange(soldier.transform.position.x - 5.4f, -range, range);
+        float x = soldier.transform.position.x;
+        Play.Do("wait 1");
+        Assert.Equal(x, soldier.transform.position.x, 2);
+    }
+
+    [Fact]
+    public void PlayerLandsOnAHighPlatformAndFallsAgainWhenWalkingOffItsEdge()
+    {
+        Play.Level(1);
+        Rigidbody2D body = Play.Player.GetComponent<Rigidbody2D>();
+        Play.Player.transform.position = new Vector3(32, 5, 0);
+        Play.Do("wait 1.5");
+        Assert.Equal(3.8f, Play.Player.transform.position.y, 2);
+        Assert.Equal(0, body.gravityScale);
+
+        Play.Do("stick right", "wait 1.5");
+        Assert.Equal(1.5f, body.gravityScale);
+        Assert.True(Play.Player.transform.position.y < 3.5f);
+        Play.Do("wait 1");
+        Assert.Equal(0.8f, Play.Player.transform.position.y, 2);
+        Assert.Equal(0, body.gravityScale);
+    }
+
+    [Fact]
+    public void EnemyTakesNoDamageOutsideTheCameraViewAndTakesItInside()
+    {
+        Play.Level(1);
+        EnemyHealth far = Play.Enemy("EnemyRifle");
+        far.TakeDamage(10);
+        Assert.Equal(0, far.percentHealth);
+        far.transform.position = new Vector3(5, 0.8f, 0);
+        Play.Do("wait 0.1");
+        far.TakeDamage(10);
+        Assert.Equal(50f / 60, far.percentHealth, 3);
+    }
+}

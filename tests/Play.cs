@@ -1,0 +1,64 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using GoogleMobileAds.Api;
+using UnityEngine;
+
+/// <summary>
+/// Starts the game the way the example does, with nothing saved, and plays typed lines.
+/// </summary>
+public static class Play
+{
+    private static bool loaded;
+
+    public static void Menu()
+    {
+        Engine.Reset();
+        PlayerPrefs.DeleteAll();
+        RewardBasedVideoAd.ResetForTests();
+        ETCInput.SetAxis("Horizontal", 0);
+        ETCInput.SetAxis("Vertical", 0);
+        // Static state outlives a scene, as in the engine; a new session starts without it.
+        foreach (FieldInfo field in typeof(GameController).Assembly.GetTypes().SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
+        {
+            if (typeof(Delegate).IsAssignableFrom(field.FieldType) || typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
+            {
+                field.SetValue(null, null);
+            }
+        }
+        SelectLevel.charIsSelected = 0;
+        SelectLevel.sound = true;
+        SelectLevel.soundEffect = true;
+        GameController.gameEnd = false;
+        UnityEngine.Random.InitState(7);
+        if (!loaded)
+        {
+            Assets.Load();
+            loaded = true;
+        }
+        Scenes.Register();
+        Engine.LoadScene(1);
+        Engine.RunFrame();
+    }
+
+    /// <summary>
+    /// Chooses the level on its map page and starts it, as the player does.
+    /// </summary>
+    public static void Level(int level)
+    {
+        Menu();
+        Do("press SelectLevel.ButSelectMap" + ((level - 1) / 5 + 1) + "_Level" + ((level - 1) % 5 + 1), "press SelectLevel.ButStart", "wait 0.2");
+    }
+
+    public static string Do(params string[] lines) => string.Join("\n", lines.Select(Commands.Run).Where(o => o.Length > 0));
+
+    public static T Find<T>() where T : Component => Commands.Active<T>().First();
+
+    public static GameObject Named(string name) => Engine.AllObjects.First(go => go.name == name && go.activeInHierarchy);
+
+    public static PlayerHealth Player => Find<PlayerHealth>();
+
+    public static EnemyHealth Enemy(string name) => Commands.Active<EnemyHealth>().First(e => e.name == name);
+
+    public static T Private<T>(object owner, string field) => (T)owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+}
