@@ -122,8 +122,7 @@ public static class Commands
         int scene = SceneManager.GetActiveScene().buildIndex;
         var lines = new List<string> { "scene " + scene + (scene == 0 ? " (title)" : scene == 1 ? " (menu)" : " (level " + (scene - 1) + ")") + (Time.timeScale == 0 ? ", paused" : "") };
         List<GameObject> shown = Engine.AllObjects.Where(go => go.activeInHierarchy).ToList();
-        List<string> panels = shown.Where(go => go.transform.root.name == "Canvas" && go.transform.childCount > 0 && go.transform.root != go.transform
-            && go.GetComponent<MonoBehaviour>() == null).Select(go => go.name).ToList();
+        List<string> panels = shown.Where(go => Scenes.panels.Contains(go.name) && go.transform.parent != null).Select(go => go.name).ToList();
         if (panels.Count > 0)
         {
             lines.Add("panels: " + string.Join(", ", panels));
@@ -142,13 +141,17 @@ public static class Commands
         if (select != null)
         {
             lines.Add("open levels: " + string.Join(" ", select.imgButSelectLevel.Select((b, i) => b.GetComponent<Button>().enabled ? (i + 1) + (b.sprite == select.spriteButSelectLevelBossLight ? "*" : "") : null).Where(s => s != null))
-                + ", map page " + SelectLevel.currentMap + ", character " + SelectLevel.charIsSelected
+                + ", map page " + SelectLevel.currentMap + " (x " + Active<MovePanelSelectLevel>().First().rectTransform.localPosition.x + "), character " + SelectLevel.charIsSelected
                 + ", music " + (FindMusic()?.isPlaying == true ? "on" : "off") + ", effects " + (SelectLevel.soundEffect ? "on" : "off"));
         }
         GameController controller = Active<GameController>().FirstOrDefault();
         if (controller != null && controller.canvasEndGame.activeSelf)
         {
             lines.Add("end screen: " + controller.skeletonGraphicEndGame.AnimationState.GetCurrent(0)?.AnimationName + ", stars " + controller.star.Count(s => s.gameObject.activeSelf));
+        }
+        if (Active<CameraFollowGameObject>().Any(c => c.hasBoss))
+        {
+            lines.Add("camera held for the boss fight");
         }
         GameObject player = GameObject.FindGameObjectWithTag("Player");
         if (player != null)

@@ -17,8 +17,12 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
+            Console.WriteLine("> " + line);
             string output = Commands.Run(line);
-            Console.WriteLine("> " + line + (output.Length > 0 ? Environment.NewLine + output : ""));
+            if (output.Length > 0)
+            {
+                Console.WriteLine(output);
+            }
         }
     }
 }

@@ -16,6 +16,11 @@ public static class Scenes
     public const int layerPlayer = 9, layerGround = 10, layerEnemy = 11, layerChuteCut = 12, layerHigh = 14, layerBarrier = 27;
 
     private static readonly List<GameObject> roots = new List<GameObject>();
+
+    /// <summary>
+    /// The names of the UI panels, for the host's display.
+    /// </summary>
+    public static readonly HashSet<string> panels = new HashSet<string>();
     private static Dictionary<string, GameObject> prefabs;
 
     public static void Register()
@@ -405,7 +410,6 @@ public static class Scenes
     {
         var parentOf = new Dictionary<string, string>();
         var counts = new Dictionary<string, int>();
-        var panels = new List<string>();
         foreach (string group in layout.Split(';'))
         {
             string[] parts = group.Split(':');

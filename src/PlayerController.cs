@@ -146,6 +146,7 @@ public class PlayerController : MonoBehaviour
         yield return new WaitForSeconds(1f);
 
         playerMoverment.currentSpeed = 0f;
+        rgb.velocity = Vector2.zero;
 
         yield return new WaitForSeconds(1f);
 
