@@ -77,7 +77,7 @@ public static class Scenes
         Make("posRightCam", camera.transform, 5, 2);
         Solid("Ground", layerGround, 35, -1, 100, 2);
         Solid("Platform", layerHigh, 32, 2.75f, 4, 0.5f);
-        Solid("Barrier", layerBarrier, 45, 0.5f, 0.6f, 1).AddComponent<BarrierControl>();
+        Solid("Barrier", layerBarrier, 45, 0.75f, 0.6f, 1.5f).AddComponent<BarrierControl>();
         Solid("ChuteCut", layerChuteCut, 32, 5, 8, 0.5f).GetComponent<BoxCollider2D>().isTrigger = true;
         Assets.EnemyPlace plane = data.enemies.FirstOrDefault(e => e.kind == "plane");
         if (plane != null)
