@@ -76,6 +76,9 @@ public static class Scenes
         Make("posCenterCam", camera.transform, 0, 2);
         Make("posRightCam", camera.transform, 5, 2);
         Solid("Ground", layerGround, 35, -1, 100, 2);
+        // The level's ends: the way starts at the left wall and the boss arena ends at the right one.
+        Solid("WallLeft", layerGround, -10.5f, 5, 1, 10);
+        Solid("WallRight", layerGround, 70, 5, 1, 10);
         Solid("Platform", layerHigh, 32, 2.75f, 4, 0.5f);
         Solid("Barrier", layerBarrier, 45, 0.75f, 0.6f, 1.5f).AddComponent<BarrierControl>();
         Solid("ChuteCut", layerChuteCut, 32, 5, 8, 0.5f).GetComponent<BoxCollider2D>().isTrigger = true;
@@ -192,13 +195,15 @@ public static class Scenes
                 Wire(go.AddComponent<Boss_2Control>(), data);
                 break;
             case "Boss31":
-                GameObject chem = Trigger("boundingBoxChem", go, -1.5f, 1, 2.5f);
-                Wire(chem.AddComponent<Boss_1Dum>(), data);
-                GameObject touch = Trigger("boundingBoxTouch", go, -3.5f, 3, 2.5f);
+                // The chem spray and the landing of the jump hurt; they are on only during those attacks.
+                GameObject chem = Trigger("boundingBoxChem", go, -1.5f, 2, 2.5f);
                 GameObject jump = Trigger("boundingBoxJump", go, 0, 3, 3);
+                Wire(chem.AddComponent<Boss_1Dum>(), data);
                 Wire(jump.AddComponent<Boss_1Dum>(), data);
+                chem.SetActive(false);
                 jump.SetActive(false);
-                Wire(go.AddComponent<Boss31Control>(), data, Field("boss31Attack", chem.AddComponent<Boss31Attack>()),
+                GameObject touch = Trigger("boundingBoxTouch", go, -4, 3, 2.5f);
+                Wire(go.AddComponent<Boss31Control>(), data, Field("boss31Attack", Trigger("attackZone", go, -2, 2, 2.5f).AddComponent<Boss31Attack>()),
                     Field("boss31TouchPlayer", touch.AddComponent<Boss31TouchPlayer>()), Field("boundingBoxChem", chem),
                     Field("boundingBoxTouch", touch), Field("boundingBoxJump", jump), Field("force", 40f), Field("forceJump", 60f));
                 break;

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Trigger in front of Boss31 that starts the chem attack once and then disables itself until
-/// Boss31Control turns it back on.
+/// Trigger in front of Boss31 that starts the chem attack each time the player steps into it.
 /// </summary>
 public class Boss31Attack : MonoBehaviour
 {
@@ -18,7 +17,6 @@ public class Boss31Attack : MonoBehaviour
 			{
 				eventAttack ();
 			}
-			gameObject.SetActive (false);
 		}
 	}
 }
