@@ -391,7 +391,7 @@ public static class Scenes
         {
             return values.FirstOrDefault(type.IsInstanceOfType);
         }
-        if (type.IsNested && type.IsSerializable && type.IsClass && !type.IsArray)
+        if (type.IsNested && Attribute.IsDefined(type, typeof(SerializableAttribute)) && type.IsClass && !type.IsArray)
         {
             object inner = Activator.CreateInstance(type);
             foreach (FieldInfo innerField in type.GetFields())

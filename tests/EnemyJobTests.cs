@@ -4,15 +4,6 @@ using Xunit;
 
 public class EnemyJobTests
 {
-    private static bool RunUntil(System.Func<bool> done, float seconds)
-    {
-        for (int frame = 0; frame < seconds / Engine.frameStep && !done(); frame++)
-        {
-            Engine.RunFrame();
-        }
-        return done();
-    }
-
     [Theory]
     [InlineData("knife", 1, 2)]
     [InlineData("rifle", 1, 4)]
@@ -29,7 +20,7 @@ public class EnemyJobTests
         Play.Level(level);
         EnemyHealth enemy = Commands.Active<EnemyHealth>().First(e => e.name == Assets.enemies[kind].name);
         Rigidbody2D body = enemy.GetComponent<Rigidbody2D>();
-        Assert.True(RunUntil(() => body == null || body.gravityScale == 0, 20), "it lands");
+        Assert.True(Play.RunUntil(() => body == null || body.gravityScale == 0, 20), "it lands");
         if (gap > 0)
         {
             Play.Player.transform.position = new Vector3(enemy.transform.position.x - gap, 0.8f, 0);
@@ -39,13 +30,13 @@ public class EnemyJobTests
             Play.Player.transform.position = new Vector3(enemy.transform.position.x, 0.8f, 0);
         }
         int health = Play.Player.currentHealth;
-        Assert.True(RunUntil(() => Play.Player.currentHealth < health, 20), "it hurts the player");
+        Assert.True(Play.RunUntil(() => Play.Player.currentHealth < health, 20), "it hurts the player");
 
-        Assert.True(RunUntil(() => enemy.meshRenderer.isVisible, 1));
+        Assert.True(Play.RunUntil(() => enemy.meshRenderer.isVisible, 1));
         enemy.TakeDamage(1000);
         Assert.True(enemy.isDead);
         Assert.Equal(1, GameController.totalEnemyDie);
-        Assert.True(RunUntil(() => !enemy.gameObject.activeSelf, 2), "it goes back to the pool");
+        Assert.True(Play.RunUntil(() => !enemy.gameObject.activeSelf, 2), "it goes back to the pool");
         Assert.Same(ObjectPool.instance.transform, enemy.transform.parent);
         Assert.Empty(Engine.errors);
     }
@@ -53,15 +44,6 @@ public class EnemyJobTests
 
 public class BossJobTests
 {
-    private static bool RunUntil(System.Func<bool> done, float seconds)
-    {
-        for (int frame = 0; frame < seconds / Engine.frameStep && !done(); frame++)
-        {
-            Engine.RunFrame();
-        }
-        return done();
-    }
-
     [Theory]
     [InlineData(5, "Boss1")]
     [InlineData(10, "Boss2")]
@@ -80,15 +62,15 @@ public class BossJobTests
         Assert.Contains("camera held for the boss fight", shown);
         EnemyHealth boss = Commands.Active<EnemyHealth>().First(e => e.name == name + "(Clone)");
         int health = Play.Player.currentHealth;
-        Assert.True(RunUntil(() => Play.Player.currentHealth < health, 30), "the boss hurts the player");
+        Assert.True(Play.RunUntil(() => Play.Player.currentHealth < health, 30), "the boss hurts the player");
 
         boss.TakeDamage(1000);
         Assert.Equal(boss.percentHealth, controller.imgHealthBoss.fillAmount, 3);
         boss.TakeDamage(1000);
         Assert.True(boss.isDead);
-        Assert.True(RunUntil(() => controller.canvasEndGame.activeSelf, 10), "the level ends");
+        Assert.True(Play.RunUntil(() => controller.canvasEndGame.activeSelf, 10), "the level ends");
         Assert.Contains("end screen: victory", Commands.Show());
-        Assert.True(RunUntil(() => boss == null, 5), "the boss is gone");
+        Assert.True(Play.RunUntil(() => boss == null, 5), "the boss is gone");
         Assert.Empty(Engine.errors);
     }
 }

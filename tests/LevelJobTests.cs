@@ -8,8 +8,6 @@ using Xunit;
 
 public class LevelJobTests
 {
-    private static int Active(string name) => Engine.AllObjects.Count(go => go.name == name && go.activeInHierarchy);
-
     /// <summary>
     /// Drops a pick-up of that type where the player stands; the player takes it next frame.
     /// </summary>
@@ -90,7 +88,7 @@ public class LevelJobTests
 
         PickUp("Item", 3);
         Play.Do("wait 1", "press GameController.TryShoot", "wait 0.04");
-        Assert.Equal(3, Active("BulletRocket"));
+        Assert.Equal(3, Play.Active("BulletRocket"));
         Assert.Equal(9, Play.Find<PlayerShoot>().capacityRocket);
     }
 
@@ -123,12 +121,12 @@ public class LevelJobTests
         Play.Do("press GameController.TryAttackBoom", "wait 0.5");
         Assert.Contains("textTotalBoom: 4", Commands.Show());
         Assert.Equal(1, GameController.useGrenade);
-        Assert.Equal(1, Active("Boom"));
+        Assert.Equal(1, Play.Active("Boom"));
         PlayerPrefs.SetInt(StringData.totalBoom, 0);
         Play.Do("wait 2", "press GameController.TryAttackBoom", "wait 0.5");
         Assert.Equal(0, PlayerPrefs.GetInt(StringData.totalBoom));
         Assert.Equal(1, GameController.useGrenade);
-        Assert.Equal(0, Active("Boom"));
+        Assert.Equal(0, Play.Active("Boom"));
     }
 
     [Fact]
@@ -153,7 +151,7 @@ public class LevelJobTests
         PickUp("Item_Dong");
         Assert.Equal(17, GameController.totalCoin);
         Assert.Equal(1017, PlayerPrefs.GetInt(StringData.coinOfPlayer));
-        Assert.Equal(0, Active("Item"));
+        Assert.Equal(0, Play.Active("Item"));
 
         PickUp("boomBoss31");
         Play.Do("stick right", "wait 2");
@@ -248,6 +246,9 @@ public class LevelJobTests
     {
         Play.Level(1);
         Transform arrow = Play.Named("arrow").transform;
+        float before = arrow.localPosition.y;
+        Engine.RunFrame();
+        Assert.Equal(30 * Engine.frameStep, before - arrow.localPosition.y, 3);
         float lowest = 300, highest = 0;
         for (int i = 0; i < 200; i++)
         {

@@ -60,5 +60,20 @@ public static class Play
 
     public static EnemyHealth Enemy(string name) => Commands.Active<EnemyHealth>().First(e => e.name == name);
 
-    public static T Private<T>(object owner, string field) => (T)owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+    /// <summary>
+    /// How many objects of that name are switched on.
+    /// </summary>
+    public static int Active(string name) => Engine.AllObjects.Count(go => go.name == name && go.activeInHierarchy);
+
+    /// <summary>
+    /// Runs frames until done, for at most the seconds given.
+    /// </summary>
+    public static bool RunUntil(Func<bool> done, float seconds)
+    {
+        for (int frame = 0; frame < seconds / Engine.frameStep && !done(); frame++)
+        {
+            Engine.RunFrame();
+        }
+        return done();
+    }
 }

@@ -4,8 +4,6 @@ using Xunit;
 
 public class RuleTests
 {
-    private static int Active(string name) => Engine.AllObjects.Count(go => go.name == name && go.activeInHierarchy);
-
     [Theory]
     [InlineData(1, 30)]
     [InlineData(2, 60)]
@@ -34,7 +32,7 @@ public class RuleTests
             GameController.SpawnItem(new Vector3(5, 5, 0), false);
             for (int d = 0; d < drops.Length; d++)
             {
-                seen[kill, d] = Active(drops[d]);
+                seen[kill, d] = Play.Active(drops[d]);
             }
         }
         Assert.Equal(new[] { 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 5 }, Enumerable.Range(1, 11).Select(k => seen[k, 0]));

@@ -4,8 +4,6 @@ using Xunit;
 
 public class WeaponTests
 {
-    private static int Active(string name) => Engine.AllObjects.Count(go => go.name == name && go.activeInHierarchy);
-
     [Fact]
     public void RifleBulletHurtsTheEnemyAheadBySavedDamageOrTheDataAndGoesBackToThePool()
     {
@@ -14,10 +12,10 @@ public class WeaponTests
         enemy.GetComponent<EnemyRifleControl>().enabled = false;
         enemy.transform.position = new Vector3(5, 0.8f, 0);
         Play.Do("press GameController.TryShoot", "wait 0.1");
-        Assert.Equal(1, Active("BulletAk"));
+        Assert.Equal(1, Play.Active("BulletAk"));
         Play.Do("wait 0.4");
         Assert.Equal(40f / 60, enemy.percentHealth, 3);
-        Assert.Equal(0, Active("BulletAk"));
+        Assert.Equal(0, Play.Active("BulletAk"));
 
         PlayerPrefs.SetInt(StringData.damageAk, 25);
         Play.Do("press GameController.TryShoot", "wait 0.5");
@@ -34,7 +32,7 @@ public class WeaponTests
         PlayerShoot shoot = Play.Find<PlayerShoot>();
         Assert.Equal(2, Play.Find<PlayerController>().currentGun);
         Play.Do("press GameController.TryShoot", "wait 0.1");
-        Assert.Equal(3, Active("Bullet3Pow"));
+        Assert.Equal(3, Play.Active("Bullet3Pow"));
         Assert.Equal(29, shoot.capacity3Pow);
         Assert.Equal(29f / 30, shoot.percentBullet, 3);
     }
@@ -49,7 +47,7 @@ public class WeaponTests
         Assert.True(soldier.isDead);
         Assert.Equal(1, GameController.totalEnemyDie);
         Assert.Equal(1, GameController.totalEnemyDieByKife);
-        Assert.Equal(0, Active("BulletAk"));
+        Assert.Equal(0, Play.Active("BulletAk"));
     }
 
     [Fact]
@@ -61,9 +59,9 @@ public class WeaponTests
         rockets[1].transform.position = new Vector3(6.2f, 0.8f, 0);
         Play.Find<PlayerController>().AttackBoom_Animation();
         Play.Do("wait 1.6");
-        Assert.Equal(1, Active("Boom"));
+        Assert.Equal(1, Play.Active("Boom"));
         Play.Do("wait 0.2");
-        Assert.Equal(0, Active("Boom"));
+        Assert.Equal(0, Play.Active("Boom"));
         Assert.True(rockets[0].isDead);
         Assert.False(rockets[1].isDead);
         Assert.Equal(0, rockets[1].percentHealth);
@@ -80,6 +78,6 @@ public class WeaponTests
             Engine.RunFrame();
         }
         Assert.Equal(health - Assets.weapons.boomEnemy.damage, Play.Player.currentHealth);
-        Assert.Equal(0, Active("BoomEnemy"));
+        Assert.Equal(0, Play.Active("BoomEnemy"));
     }
 }
