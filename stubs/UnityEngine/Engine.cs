@@ -68,7 +68,6 @@ namespace UnityEngine
         public static void RunFrame(float step = frameStep)
         {
             frame++;
-            Time.frameCount = frame;
             Time.fixedDeltaTime = step;
             Time.deltaTime = step * Time.timeScale;
             Time.time += Time.deltaTime;
@@ -345,8 +344,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _:
                     return Time.time >= c.resumeAt - 1e-4f;
-                case WaitUntil until:
-                    return until.predicate();
                 case CustomYieldInstruction custom:
                     return !custom.keepWaiting;
                 case Coroutine inner:

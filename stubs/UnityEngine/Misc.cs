@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float deltaTime;
         public static float fixedDeltaTime = Engine.frameStep;
         public static float timeScale = 1f;
-        public static int frameCount;
     }
 
     public class YieldInstruction
@@ -53,7 +52,7 @@ namespace UnityEngine
 
     public sealed class WaitUntil : CustomYieldInstruction
     {
-        internal readonly Func<bool> predicate;
+        private readonly Func<bool> predicate;
 
         public WaitUntil(Func<bool> predicate) => this.predicate = predicate;
 

@@ -179,8 +179,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
     }
 
     public sealed class GameObject : Object
@@ -278,24 +276,6 @@ namespace UnityEngine
             return default;
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            T found = GetComponent<T>();
-            if (found != null)
-            {
-                return found;
-            }
-            foreach (Transform child in ownTransform)
-            {
-                found = child.gameObject.GetComponentInChildren<T>();
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default;
-        }
-
         public void SetActive(bool value)
         {
             if (activeFlag == value || destroyed)
@@ -359,7 +339,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => owner.GetComponent<T>();
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-        public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
     }
 
     public class Behaviour : Component
@@ -496,12 +475,6 @@ namespace UnityEngine
             set => localRot = (parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value).Normalized();
         }
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
-
         public Vector3 up => rotation * Vector3.up;
         public Vector3 right => rotation * Vector3.right;
 
@@ -541,10 +514,6 @@ namespace UnityEngine
         public Vector3 InverseTransformPoint(Vector3 point) => Quaternion.Inverse(rotation) * (point - position);
 
         public void Translate(Vector3 translation) => position += rotation * translation;
-
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
 
         /// <summary>
         /// Enumerates a copy, so children may be moved while it runs.

@@ -10,7 +10,6 @@ namespace UnityEngine
 
         public bool allowSceneActivation = true;
         public float progress { get; internal set; }
-        public bool isDone { get; internal set; }
     }
 }
 
@@ -49,7 +48,6 @@ namespace UnityEngine.SceneManagement
                     pendingAsync = null;
                     Engine.LoadScene(operation.sceneIndex);
                     operation.progress = 1f;
-                    operation.isDone = true;
                 }
             }
             if (pending >= 0)
