@@ -151,7 +151,8 @@ public static class Commands
         }
         if (Active<CameraFollowGameObject>().Any(c => c.hasBoss))
         {
-            lines.Add("camera held for the boss fight");
+            lines.Add("camera held for the boss fight" + string.Concat(Active<EnemyHealth>().Where(e => e.isBoss).Select(b =>
+                string.Format(CultureInfo.InvariantCulture, ", {0} at ({1:0.0}, {2:0.0})", b.name, b.transform.position.x, b.transform.position.y))));
         }
         GameObject player = GameObject.FindGameObjectWithTag("Player");
         if (player != null)

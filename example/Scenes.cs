@@ -72,9 +72,11 @@ public static class Scenes
         Assets.Level data = Assets.levels[level - 1];
         GameObject camera = MakeCamera();
         CameraFollowGameObject follow = camera.AddComponent<CameraFollowGameObject>();
-        Make("posLeftCam", camera.transform, -5, 2);
-        Make("posCenterCam", camera.transform, 0, 2);
-        Make("posRightCam", camera.transform, 5, 2);
+        // The flying bosses' stops, on the play plane (the camera stands 10 units in front of it).
+        foreach ((string name, float x) in new[] { ("posLeftCam", -5f), ("posCenterCam", 0f), ("posRightCam", 5f) })
+        {
+            Make(name, camera.transform, x, 2).transform.localPosition = new Vector3(x, 2, 10);
+        }
         Solid("Ground", layerGround, 35, -1, 100, 2);
         // The level's ends: the way starts at the left wall and the boss arena ends at the right one.
         Solid("WallLeft", layerGround, -10.5f, 5, 1, 10);
