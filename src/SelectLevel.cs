@@ -165,6 +165,21 @@ public class SelectLevel : MonoBehaviour
         rewardBasedVideo.OnAdLeavingApplication += HandleRewardBasedVideoLeftApplication;
     }
 
+    /// <summary>
+    /// The video plugin outlives this scene, so its handlers are unhooked when the menu is left;
+    /// the next menu hooks its own.
+    /// </summary>
+    private void OnDisable()
+    {
+        rewardBasedVideo.OnAdLoaded -= HandleRewardBasedVideoLoaded;
+        rewardBasedVideo.OnAdFailedToLoad -= HandleRewardBasedVideoFailedToLoad;
+        rewardBasedVideo.OnAdOpening -= HandleRewardBasedVideoOpened;
+        rewardBasedVideo.OnAdStarted -= HandleRewardBasedVideoStarted;
+        rewardBasedVideo.OnAdRewarded -= HandleRewardBasedVideoRewarded;
+        rewardBasedVideo.OnAdClosed -= HandleRewardBasedVideoClosed;
+        rewardBasedVideo.OnAdLeavingApplication -= HandleRewardBasedVideoLeftApplication;
+    }
+
     private void HandleRewardBasedVideoLoaded(object sender, EventArgs args)
     {
     }

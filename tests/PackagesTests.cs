@@ -70,7 +70,9 @@ public class PackagesTests
     [Fact]
     public void GiftPanelSaysNoVideoWithoutAnAdAndARewardedVideoAddsAHundredCoins()
     {
-        Play.Menu();
+        // Back in the menu after a level, as a player comes to the gift.
+        Play.Level(1);
+        Play.Do("press GameController.ButMenu", "wait 0.04");
         Play.Do("press SelectLevel.ButReciveGift");
         Assert.Contains("textInternet: Not videos ads loaded", Commands.Show());
         Assert.False(Play.Find<SelectLevel>().butFree.activeSelf);
