@@ -347,14 +347,14 @@ public static class Scenes
 
     private static LayerMask Mask(params int[] layers) => layers.Aggregate(0, (mask, layer) => mask | 1 << layer);
 
-    public static (string, object) Field(string name, object value) => (name, value);
+    private static (string, object) Field(string name, object value) => (name, value);
 
     /// <summary>
     /// Sets the public fields a scene file would: the named values given, other components of the
     /// same object by type, the data assets given by type, and Spine names by field name (the
     /// placeholder skeletons use the scripts' field names as their bone, animation and event names).
     /// </summary>
-    public static T Wire<T>(T component, params object[] values) where T : Component
+    private static T Wire<T>(T component, params object[] values) where T : Component
     {
         foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {

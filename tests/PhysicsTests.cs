@@ -55,4 +55,20 @@ public class PhysicsTests
         far.TakeDamage(10);
         Assert.Equal(50f / 60, far.percentHealth, 3);
     }
+
+    [Fact]
+    public void SoldierWaitsAtABarrierAndWalksOnWhenItBreaks()
+    {
+        Play.Level(1);
+        EnemyHealth soldier = Play.Enemy("EnemyKnife");
+        Play.Do("wait 0.5");
+        soldier.transform.position = new Vector3(48, 0.8f, 0);
+        Play.Player.transform.position = new Vector3(41, 0.8f, 0);
+        Play.Do("wait 3");
+        Assert.Equal(45.7f, soldier.transform.position.x, 1);
+
+        Play.Named("Barrier").GetComponent<BarrierControl>().hitBullet = 30;
+        Play.Do("wait 3");
+        Assert.True(soldier.transform.position.x < 43);
+    }
 }
