@@ -39,12 +39,6 @@ namespace UnityEngine
 
         public override string ToString() => name;
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            return Instantiate(original, source.transform.position, source.transform.rotation);
-        }
-
         /// <summary>
         /// Clones the whole hierarchy; fields that point inside the original point at the copies.
         /// </summary>

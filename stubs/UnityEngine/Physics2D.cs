@@ -54,7 +54,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider;
-        public Collider2D otherCollider;
         public ContactPoint2D[] contacts;
 
         public GameObject gameObject => collider.attachedRigidbody ? collider.attachedRigidbody.gameObject : collider.gameObject;
@@ -199,7 +198,6 @@ namespace UnityEngine
                 object argument = trigger ? other : (object)new Collision2D
                 {
                     collider = other,
-                    otherCollider = self,
                     contacts = new[] { new ContactPoint2D { point = point } }
                 };
                 string message = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
