@@ -165,6 +165,12 @@ public static class Commands
         if (scene > 1)
         {
             lines.Add("enemies alive " + Active<EnemyHealth>().Count(e => !e.isDead));
+            List<string> pickUps = shown.Where(go => new[] { "Item", "Vang", "Bac", "Dong" }.Contains(go.tag)).Select(go => string.Format(CultureInfo.InvariantCulture,
+                "{0} at ({1:0.0}, {2:0.0})", go.GetComponent<ItemControl>() is ItemControl item ? "item type " + item.typeItem : go.name, go.transform.position.x, go.transform.position.y)).ToList();
+            if (pickUps.Count > 0)
+            {
+                lines.Add("pick-ups: " + string.Join(", ", pickUps));
+            }
         }
         lines.Add("coins " + PlayerPrefs.GetInt(StringData.coinOfPlayer) + ", grenades " + PlayerPrefs.GetInt(StringData.totalBoom, 5)
             + ", banner " + (Banner()?.IsShowing == true ? "shown" : "hidden"));

@@ -74,7 +74,7 @@ public class LevelJobTests
     public void Job12_LaserHitsEnemiesAndBarriersAndRocketsFlyThreeAtATime()
     {
         Play.Level(1);
-        EnemyHealth enemy = Play.Enemy("EnemyRifle");
+        EnemyHealth enemy = Play.Alone(Play.Enemy("EnemyRifle"));
         enemy.GetComponent<EnemyRifleControl>().enabled = false;
         enemy.transform.position = new Vector3(4, 0.8f, 0);
         PickUp("Item", 2);
@@ -158,6 +158,45 @@ public class LevelJobTests
         Assert.Equal(0, Play.Player.transform.position.x, 1);
         Play.Do("wait 1.5");
         Assert.True(Play.Player.transform.position.x > 1);
+    }
+
+    /// <summary>
+    /// Plays as a player does until done: eight shots standing, then a short walk on.
+    /// </summary>
+    private static bool ShootUntil(System.Func<bool> done)
+    {
+        for (int shot = 1; shot < 400 && !done(); shot++)
+        {
+            Play.Do(shot % 9 == 0 ? "stick right" : "press GameController.TryShoot");
+            Play.RunUntil(done, shot % 9 == 0 ? 0.8f : 0.25f);
+            Play.Do(shot % 9 == 0 ? "stick release" : "");
+        }
+        return done();
+    }
+
+    [Fact]
+    public void Job15_ALevelPlayedToItsEighthAndEleventhKillsDropsAnItemAndTheHeal()
+    {
+        Play.Level(1);
+        Play.Do("stick right", "wait 1.5", "stick release");
+        ItemControl item = null;
+        Assert.True(ShootUntil(() => (item = Commands.Active<ItemControl>().FirstOrDefault()) != null));
+        Assert.Equal(8, GameController.totalEnemyDie);
+        int type = item.typeItem;
+        Assert.Contains("item type " + type + " at", Commands.Show());
+        Play.Player.transform.position = item.transform.position;
+        Play.Do("wait 0.04");
+        // A gun item switches to that gun with a full gauge; a grenade item adds one.
+        Assert.Contains(type == 4 ? "textTotalBoom: 6" : "img_CapacityBullet 1.00", Commands.Show());
+        Assert.Equal(type == 4 ? 1 : type + 1, Play.Find<PlayerController>().currentGun);
+        Play.Player.TakeDamage(1000);
+        Assert.True(ShootUntil(() => (item = Commands.Active<ItemControl>().FirstOrDefault()) != null));
+        Assert.Equal(11, GameController.totalEnemyDie);
+        Assert.Equal(5, item.typeItem);
+        int health = Play.Player.currentHealth;
+        Play.Player.transform.position = item.transform.position;
+        Play.Do("wait 0.04");
+        Assert.Equal(health + 500, Play.Player.currentHealth);
     }
 
     [Fact]

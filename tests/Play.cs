@@ -61,6 +61,18 @@ public static class Play
     public static EnemyHealth Enemy(string name) => Commands.Active<EnemyHealth>().First(e => e.name == name);
 
     /// <summary>
+    /// Switches off every other enemy of the level, to watch one alone.
+    /// </summary>
+    public static EnemyHealth Alone(EnemyHealth enemy)
+    {
+        foreach (EnemyHealth other in Commands.Active<EnemyHealth>().Where(e => e != enemy).ToList())
+        {
+            other.gameObject.SetActive(false);
+        }
+        return enemy;
+    }
+
+    /// <summary>
     /// How many objects of that name are switched on.
     /// </summary>
     public static int Active(string name) => Engine.AllObjects.Count(go => go.name == name && go.activeInHierarchy);

@@ -71,6 +71,7 @@ public class WeaponTests
     public void EnemyGrenadeBlastHurtsThePlayer()
     {
         Play.Level(3);
+        Play.Alone(Play.Enemy("EnemyGrenade"));
         Play.Player.transform.position = new Vector3(37, 0.8f, 0);
         int health = Play.Player.currentHealth;
         for (int frame = 0; frame < 400 && Play.Player.currentHealth == health; frame++)
