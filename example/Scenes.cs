@@ -81,7 +81,9 @@ public static class Scenes
         // The level's ends: the way starts at the left wall and the boss arena ends at the right one.
         Solid("WallLeft", layerGround, -10.5f, 5, 1, 10);
         Solid("WallRight", layerGround, 70, 5, 1, 10);
-        Solid("Platform", layerHigh, 32, 2.75f, 4, 0.5f);
+        // A jump lifts the feet about 2.1, over the platform's top at 2.0; its underside at 1.7
+        // clears the player and the soldiers, who stand 1.6 tall.
+        Solid("Platform", layerHigh, 32, 1.85f, 4, 0.3f);
         Solid("Barrier", layerBarrier, 45, 0.75f, 0.6f, 1.5f).AddComponent<BarrierControl>();
         Solid("ChuteCut", layerChuteCut, 32, 5, 8, 0.5f).GetComponent<BoxCollider2D>().isTrigger = true;
         Assets.EnemyPlace plane = data.enemies.FirstOrDefault(e => e.kind == "plane");

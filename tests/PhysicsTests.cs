@@ -26,21 +26,25 @@ public class PhysicsTests
     }
 
     [Fact]
-    public void PlayerLandsOnAHighPlatformAndFallsAgainWhenWalkingOffItsEdge()
+    public void PlayerJumpsOntoTheHighPlatformFallsOffItsEdgeAndWalksUnderIt()
     {
         Play.Level(1);
         Rigidbody2D body = Play.Player.GetComponent<Rigidbody2D>();
-        Play.Player.transform.position = new Vector3(32, 5, 0);
-        Play.Do("wait 1.5");
-        Assert.Equal(3.8f, Play.Player.transform.position.y, 2);
+        Play.Do("stick right", "wait 9.5", "press GameController.Jump", "wait 1");
+        Assert.InRange(Play.Player.transform.position.x, 30, 34);
+        Assert.Equal(2.8f, Play.Player.transform.position.y, 1);
         Assert.Equal(0, body.gravityScale);
 
-        Play.Do("stick right", "wait 1.5");
+        Play.Do("wait 1.5");
         Assert.Equal(1.5f, body.gravityScale);
-        Assert.True(Play.Player.transform.position.y < 3.5f);
+        Assert.True(Play.Player.transform.position.y < 2.5f);
         Play.Do("wait 1");
         Assert.Equal(0.8f, Play.Player.transform.position.y, 2);
         Assert.Equal(0, body.gravityScale);
+
+        Play.Do("stick left", "wait 3");
+        Assert.InRange(Play.Player.transform.position.x, 29, 33);
+        Assert.Equal(0.8f, Play.Player.transform.position.y, 2);
     }
 
     [Fact]
