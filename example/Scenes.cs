@@ -113,6 +113,13 @@ public static class Scenes
             Assets.weapons.bullet3Pow, Assets.weapons.bulletLaze, Assets.weapons.bulletRocket, player.GetComponent<PlayerShoot>().dataPlayer,
             Field("targetVictory", victory.transform), Field("camFollowPlayer", follow),
             Field("boss", data.boss == null ? null : BuildBoss(data.boss, prefabRoot)));
+        if (Assets.conditions[level - 1].checkRescueHostage)
+        {
+            // The hostage waits on the high platform, for a player who jumps up to it.
+            GameObject hostage = Make("Hostage", null, 33, 2.8f);
+            Box(hostage, 0.8f, 1.6f, true);
+            Wire(hostage.AddComponent<HostageControl>(), Field("gameController", controller));
+        }
         Transform canvas = Make("Canvas").transform;
         Ui(controller, canvas,
             "canvasControl: textTimePlay sliderMap textTotalBoom imgHealth img_CapacityBullet; healthBoss: imgHealthBoss; objectWarning:; " +

@@ -234,6 +234,19 @@ public class LevelJobTests
         Assert.Contains("open levels: 1 2,", Commands.Show());
     }
 
+    [Theory]
+    [InlineData(true, "sprite_Complete")]
+    [InlineData(false, "sprite_Fail")]
+    public void Job19_Level12sHostageGoalIsMetOnlyByJumpingUpToTheHostage(bool jump, string goal)
+    {
+        Play.Level(12);
+        Play.Do("stick right", "wait 9.5", jump ? "press GameController.Jump" : "", "wait 1.5");
+        Play.Player.transform.position = new Vector3(58, 0.8f, 0);
+        Play.Do("wait 4.5");
+        Assert.Contains("end screen: victory, stars " + (jump ? 3 : 2), Commands.Show());
+        Assert.Equal(goal, Play.Find<GameController>().img_Condition2.sprite.name);
+    }
+
     [Fact]
     public void Job20_PauseFreezesTheLevelAndTheButtonsLeaveOrRestartIt()
     {
