@@ -177,6 +177,12 @@ public class Boss31Control : MonoBehaviour
 
 	IEnumerator Attack ()
 	{
+		// The zone reports each entry once, so the chem attack waits for the attack in progress to
+		// end rather than being lost.
+		while (isAttacking)
+		{
+			yield return null;
+		}
 		isAttacking = true;
 		rgb.velocity = Vector2.zero;
 		animationState.SetAnimation (0, strAttack, false);
@@ -203,6 +209,12 @@ public class Boss31Control : MonoBehaviour
 	}
 	IEnumerator AttackJump ()
 	{
+		// The touch box has already put itself away, so the jump, too, waits for the attack in
+		// progress to end.
+		while (isAttacking)
+		{
+			yield return null;
+		}
 		isAttacking = true;
 		rgb.velocity = Vector2.zero;
 		animationState.SetAnimation (0, strJump, false);
@@ -251,7 +263,7 @@ public class Boss31Control : MonoBehaviour
 				currentAnimation = runHash;
 				isAttacking = false;
 			}
-			if (skeleton.FlipX == true && distance > 1)
+			else if (skeleton.FlipX == true && distance > 1)
 			{
 				rgb.velocity = Vector2.zero;
 				isAttacking = true;

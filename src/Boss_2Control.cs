@@ -174,7 +174,7 @@ public class Boss_2Control : MonoBehaviour {
                 TrackEntry trackShoot1 = animationState.SetAnimation(1, shoot1, false);
                 trackShoot1.AttachmentThreshold = 0.2f;
                 trackShoot1.MixDuration = 0f;
-                TrackEntry emtry = animationState.AddEmptyAnimation(0, 0.2f, 0.1f);
+                TrackEntry emtry = animationState.AddEmptyAnimation(1, 0.2f, 0.1f);
                 emtry.AttachmentThreshold = 0.2f;
                 animationState.SetAnimation(0, fly, true);
                 for (int j = 0; j < posShoot1.Length; j++)
@@ -217,7 +217,7 @@ public class Boss_2Control : MonoBehaviour {
                 TrackEntry trackShoot1 = animationState.SetAnimation(1, shoot2, false);
                 trackShoot1.AttachmentThreshold = 0.2f;
                 trackShoot1.MixDuration = 0f;
-                TrackEntry emtry = animationState.AddEmptyAnimation(0, 0.2f, 0.1f);
+                TrackEntry emtry = animationState.AddEmptyAnimation(1, 0.2f, 0.1f);
                 emtry.AttachmentThreshold = 0.2f;
                 animationState.SetAnimation(0, fly, true);
                 for (int j = 0; j < posShoot2.Length; j++)
@@ -260,7 +260,7 @@ public class Boss_2Control : MonoBehaviour {
                 TrackEntry trackShoot1 = animationState.SetAnimation(1, shoot2, false);
                 trackShoot1.AttachmentThreshold = 0.2f;
                 trackShoot1.MixDuration = 0f;
-                TrackEntry emtry = animationState.AddEmptyAnimation(0, 0.2f, 0.1f);
+                TrackEntry emtry = animationState.AddEmptyAnimation(1, 0.2f, 0.1f);
                 emtry.AttachmentThreshold = 0.2f;
                 animationState.SetAnimation(0, fly, true);
                 for (int j = 0; j < posShoot2.Length; j++)

@@ -84,10 +84,15 @@ public class EnemyGrenadeControl : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D collision)
     {
-        // Only the first collision counts as landing. It freezes gravity and picks this soldier's
-        // attack range within [minDistanceAttack, maxDistanceAttack].
+        // Only the first collision with ground, layer 10 or 14, counts as landing. It freezes
+        // gravity and picks this soldier's attack range within [minDistanceAttack,
+        // maxDistanceAttack].
         if (!touchGround)
         {
+            if (collision.gameObject.layer != 10 && collision.gameObject.layer != 14)
+            {
+                return;
+            }
             rgb.gravityScale = 0;
             rgb.velocity = Vector2.zero;
             if (currentAnimation != idle_Hash)
@@ -97,7 +102,7 @@ public class EnemyGrenadeControl : MonoBehaviour
             }
             distanceAttack = Random.Range(dataEnemyGrenade.minDistanceAttack, dataEnemyGrenade.maxDistanceAttack);
             // Layer 14 starts a stationary search that only turns and throws. Layer 10 starts a
-            // search that also walks; any other layer starts no search.
+            // search that also walks.
             if(collision.gameObject.layer == 14)
             {
                 StartCoroutine(FindPlayerWhenHigh());
@@ -148,9 +153,9 @@ public class EnemyGrenadeControl : MonoBehaviour
         if (!enemyHealth.isDead)
         {
             velocity = Mathf.Lerp(velocity, speedMove, 0.2f);
-            // speedMove is eased in at 20% per frame and then scaled by deltaTime, so speedMove
-            // acts as units per second times the frame rate.
-            rgb.velocity = new Vector2(velocity * Time.deltaTime, 0);
+            // speedMove, in units per second, is eased in at 20% per frame; y is left to gravity,
+            // so the soldier falls until it lands.
+            rgb.velocity = new Vector2(velocity, rgb.velocity.y);
         }
         else
         {
@@ -286,8 +291,8 @@ public class EnemyGrenadeControl : MonoBehaviour
 
     void AttackBoom(TrackEntry entry, Spine.Event e)
     {
-        // Repeats the cast at the moment of the throw. If nothing is hit, point is zero, so
-        // distance becomes minus the soldier's own x.
+        // Repeats the cast at the moment of the throw. If nothing is hit, the distance last found
+        // by the search is kept.
         if (e.Data.name == eventAttackBoom)
         {
             if (!enemyHealth.isDead)
@@ -295,7 +300,10 @@ public class EnemyGrenadeControl : MonoBehaviour
                 positionSpawnBoom = skeletonAnimation.transform.TransformPoint(new Vector3(boneEffect.WorldX, boneEffect.WorldY, 0));
                 GameObject boomObject = ObjectPool.instance.GetObjectForType(boom.name, false, positionSpawnBoom, Vector3.zero);
                 hitPlayer = Physics2D.BoxCast(myTransform.position, dataEnemyGrenade.sizeBox, 0f, Vector2.zero, 0f, layerMask);
-                distance = hitPlayer.point.x - myTransform.position.x;
+                if (hitPlayer)
+                {
+                    distance = hitPlayer.point.x - myTransform.position.x;
+                }
                 // Force grows with the horizontal gap and is capped at 400. For example, with
                 // forceAttackBoom 50 and a gap of 6, 300 is used; a gap of 10 gives 500, which is
                 // clamped to 400.

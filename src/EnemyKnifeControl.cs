@@ -62,9 +62,9 @@ public class EnemyKnifeControl : MonoBehaviour
             // Eases toward the target speed by 20% a frame, so from 0 to 100 the speeds go 20, 36,
             // 48.8 and so on.
             velocity = Mathf.Lerp(velocity, speedMove, 0.2f);
-            // Vertical speed is forced to zero, so once gravity is off the enemy only slides along
-            // the ground.
-            rgb.velocity = new Vector2(velocity * Time.deltaTime, 0);
+            // Vertical speed is left to gravity, so the enemy falls until it lands; once gravity is
+            // off it only slides along the ground.
+            rgb.velocity = new Vector2(velocity, rgb.velocity.y);
         }
         else
         {
@@ -120,12 +120,14 @@ public class EnemyKnifeControl : MonoBehaviour
         }
     }
     /// <summary>
-    /// Stops the search loop and any attack in progress; Update zeroes the velocity on its own once
-    /// isDead is set.
+    /// Stops the search loop and any attack in progress, and puts away the knife box that the
+    /// stopped attack can no longer turn off; Update zeroes the velocity on its own once isDead is
+    /// set.
     /// </summary>
     void Dead()
     {
         StopAllCoroutines();
+        boundingBox.SetActive(false);
     }
     /// <summary>
     /// Runs every 0.5 s by starting a fresh copy of itself, so StopAllCoroutines is the only thing

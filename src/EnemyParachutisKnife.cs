@@ -109,13 +109,22 @@ public class EnemyParachutisKnife : MonoBehaviour
     }
 
     /// <summary>
-    /// Any first collision ends the fall, but only layers 14 and 10 mark landing; another layer
-    /// stops it without starting a search loop.
+    /// Only a collision with layer 14 or 10 ends the fall and marks landing; another body met on
+    /// the way down is passed by.
     /// </summary>
     void OnCollisionEnter2D(Collision2D collision)
     {
         if (!enemyHealth.isTouchGround)
         {
+            if (collision.gameObject.layer != 10 && collision.gameObject.layer != 14)
+            {
+                return;
+            }
+            // A chute that has not opened yet stays shut once the enemy is down.
+            if (coroutineParachute != null)
+            {
+                StopCoroutine(coroutineParachute);
+            }
             rgb.gravityScale = 0;
             rgb.velocity = Vector2.zero;
 
@@ -168,7 +177,7 @@ public class EnemyParachutisKnife : MonoBehaviour
         if (!enemyHealth.isDead)
         {
             velocity = Mathf.Lerp(velocity, speedMove, 0.2f);
-            rgb.velocity = new Vector2(velocity * Time.deltaTime, 0);
+            rgb.velocity = new Vector2(velocity, 0);
         }
         else
         {
@@ -179,6 +188,7 @@ public class EnemyParachutisKnife : MonoBehaviour
     {
         CancelInvoke();
         StopAllCoroutines();
+        boundingBox.SetActive(false);
     }
     /// <summary>
     /// Checks the in-range case first, so a strike and the chase branches below both use the same

@@ -110,13 +110,22 @@ public class EnemyParachutist : MonoBehaviour
     }
 
     /// <summary>
-    /// The first collision of any kind stops the fall; only layers 14 and 10 set isTouchGround and
-    /// start a search loop.
+    /// Only a collision with layer 14 or 10 stops the fall, sets isTouchGround and starts a search
+    /// loop; another body met on the way down is passed by.
     /// </summary>
     void OnCollisionEnter2D(Collision2D collision)
     {
         if (!enemyHealth.isTouchGround)
         {
+            if (collision.gameObject.layer != 10 && collision.gameObject.layer != 14)
+            {
+                return;
+            }
+            // A chute that has not opened yet stays shut once the enemy is down.
+            if (coroutineParachute != null)
+            {
+                StopCoroutine(coroutineParachute);
+            }
             rgb.gravityScale = 0;
             rgb.velocity = Vector2.zero;
 
@@ -177,7 +186,7 @@ public class EnemyParachutist : MonoBehaviour
         if (!enemyHealth.isDead)
         {
             velocity = Mathf.Lerp(velocity, speedMove, 0.2f);
-            rgb.velocity = new Vector2(velocity * Time.deltaTime, 0);
+            rgb.velocity = new Vector2(velocity, 0);
         }
         else
         {

@@ -149,6 +149,15 @@ public class EnemyParachutistGrenade : MonoBehaviour
     {
         if (!enemyHealth.isTouchGround)
         {
+            if (collision.gameObject.layer != 10 && collision.gameObject.layer != 14)
+            {
+                return;
+            }
+            // A chute that has not opened yet stays shut once the enemy is down.
+            if (parachuteCoroutine != null)
+            {
+                StopCoroutine(parachuteCoroutine);
+            }
             rgb.gravityScale = 0;
             rgb.velocity = Vector2.zero;
             if (currentAnimation != idleHash)
@@ -212,7 +221,7 @@ public class EnemyParachutistGrenade : MonoBehaviour
             // toward 100 it gives 20, then 36, then 48.8.
             velocity = Mathf.Lerp(velocity, speedMove, 0.2f);
             // Vertical velocity is forced to 0 because gravity was turned off on landing.
-            rgb.velocity = new Vector2(velocity * Time.deltaTime, 0);
+            rgb.velocity = new Vector2(velocity, 0);
         }
         else
         {
@@ -354,7 +363,11 @@ public class EnemyParachutistGrenade : MonoBehaviour
             GameObject newBullet = ObjectPool.instance.GetObjectForType(boom.name, false, positionSpawnBoom, Vector3.zero);
 
             hitPlayer = Physics2D.BoxCast(myTransform.position, dataEnemyParachutistGrenade.sizeBox, 0, Vector2.zero, 0, layerMask);
-            distance = hitPlayer.point.x - myTransform.position.x;
+            // If nothing is hit, the distance last found by the search is kept.
+            if (hitPlayer)
+            {
+                distance = hitPlayer.point.x - myTransform.position.x;
+            }
             // Force grows with horizontal distance and is capped at 300; for example,
             // forceAttackBoom 20 at 12 units gives 240, and at 20 units gives 400, capped to 300.
             forceThrow = forceAttackBoom * Mathf.Abs(distance);

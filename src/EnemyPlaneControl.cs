@@ -97,7 +97,7 @@ public class EnemyPlaneControl : MonoBehaviour
                     trackShoot.AttachmentThreshold = 0.3f;
                     trackShoot.MixDuration = 0;
 
-                    TrackEntry trackEmty = animationState.AddEmptyAnimation(0, 0.3f, 0.1f);
+                    TrackEntry trackEmty = animationState.AddEmptyAnimation(1, 0.3f, 0.1f);
                     trackEmty.MixDuration = 0.3f;
 
                     animationState.SetAnimation(0, fly, true);

@@ -86,7 +86,7 @@ public class EnemyRifleControl : MonoBehaviour
             // Same 20%-per-frame easing as the other walkers; gravity is off after landing, so y
             // stays 0.
             velocity = Mathf.Lerp(velocity, speedMove, 0.2f);
-            rgb.velocity = new Vector2(velocity * Time.deltaTime, 0);
+            rgb.velocity = new Vector2(velocity, rgb.velocity.y);
         }
         else
         {

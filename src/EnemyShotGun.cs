@@ -77,9 +77,12 @@ public class EnemyShotGun : MonoBehaviour {
     }
 
     void OnCollisionEnter2D (Collision2D collision) {
-        // Only the first contact counts as landing. Gravity is turned off so the body stays at
-        // that height.
+        // Only the first contact with ground, layer 10 or 14, counts as landing; another body met
+        // on the way down is passed by. Gravity is turned off so the body stays at that height.
         if (!touchGround) {
+            if (collision.gameObject.layer != 10 && collision.gameObject.layer != 14) {
+                return;
+            }
             //reset
             rgb.gravityScale = 0;
             rgb.velocity = Vector2.zero;
@@ -125,7 +128,7 @@ public class EnemyShotGun : MonoBehaviour {
             // This eases toward speedMove by 20% per frame. From 0 toward 100 it goes 20, then 36,
             // then 48.8.
             velocity = Mathf.Lerp (velocity, speedMove, 0.2f);
-            rgb.velocity = new Vector2 (velocity * Time.deltaTime, 0);
+            rgb.velocity = new Vector2 (velocity, rgb.velocity.y);
         } else {
             rgb.velocity = Vector2.zero;
         }

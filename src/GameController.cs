@@ -472,8 +472,12 @@ public class GameController : MonoBehaviour
 			coinBonus = 150;
 			break;
 		}
-		// The bonus is written to the saved coin total here, in the same step as scoring.
-		PlayerPrefs.SetInt("coinofplayer", PlayerPrefs.GetInt("coinofplayer") + coinBonus);
+		// The bonus is written to the saved coin total here, in the same step as scoring, and only
+		// for a living player: the defeat screen shows no bonus.
+		if (!playerHealth.isDead)
+		{
+			PlayerPrefs.SetInt("coinofplayer", PlayerPrefs.GetInt("coinofplayer") + coinBonus);
+		}
 	}
 
 	private void ShowStar()
@@ -750,13 +754,13 @@ public class GameController : MonoBehaviour
 		switch (typeGun)
 		{
 		case 1:
-			if (coinOfPlayer > priceUpgradeGun3Pow)
+			if (coinOfPlayer >= priceUpgradeGun3Pow)
 			{
 				PlayerPrefs.SetInt("coinofplayer", coinOfPlayer - priceUpgradeGun3Pow);
 				textCoinPlayer.text = PlayerPrefs.GetInt("coinofplayer").ToString();
-				// Each upgrade adds 20% of base damage, truncated to an integer. A base of 10
-				// grows 10, 12, 14.
-				PlayerPrefs.SetInt("damage3pow", PlayerPrefs.GetInt("damage3pow", dataBullet3pow.damage) + (int)((float)dataBullet3pow.damage * 0.2f));
+				// Each upgrade adds half the base damage, truncated to an integer, as the panel
+				// shows. A base of 10 grows 10, 15, 20.
+				PlayerPrefs.SetInt("damage3pow", PlayerPrefs.GetInt("damage3pow", dataBullet3pow.damage) + (int)((float)dataBullet3pow.damage * 0.5f));
 				// Each upgrade adds one base capacity. A base of 30 grows 30, 60, 90.
 				PlayerPrefs.SetInt("capacity3pow", PlayerPrefs.GetInt("capacity3pow", dataPlayer.capacity3Pow) + dataPlayer.capacity3Pow);
 				ShowData3Pow();
@@ -766,11 +770,11 @@ public class GameController : MonoBehaviour
 			}
 			break;
 		case 2:
-			if (coinOfPlayer > priceUpgradeGunLaze)
+			if (coinOfPlayer >= priceUpgradeGunLaze)
 			{
 				PlayerPrefs.SetInt("coinofplayer", coinOfPlayer - priceUpgradeGunLaze);
 				textCoinPlayer.text = PlayerPrefs.GetInt("coinofplayer").ToString();
-				PlayerPrefs.SetInt("damagelaze", PlayerPrefs.GetInt("damagelaze", dataBulletLaze.damage) + (int)((float)dataBulletLaze.damage * 0.2f));
+				PlayerPrefs.SetInt("damagelaze", PlayerPrefs.GetInt("damagelaze", dataBulletLaze.damage) + (int)((float)dataBulletLaze.damage * 0.5f));
 				PlayerPrefs.SetInt("capacitylaze", PlayerPrefs.GetInt("capacitylaze", dataPlayer.capacityLaze) + dataPlayer.capacityLaze);
 				ShowDataLaze();
 				PlayerPrefs.SetInt("laze", PlayerPrefs.GetInt("laze") + 1);
@@ -779,11 +783,11 @@ public class GameController : MonoBehaviour
 			}
 			break;
 		case 3:
-			if (coinOfPlayer > priceUpgradeGunRocket)
+			if (coinOfPlayer >= priceUpgradeGunRocket)
 			{
 				PlayerPrefs.SetInt("coinofplayer", coinOfPlayer - priceUpgradeGunRocket);
 				textCoinPlayer.text = PlayerPrefs.GetInt("coinofplayer").ToString();
-				PlayerPrefs.SetInt("damagerocket", PlayerPrefs.GetInt("damagerocket", dataBulletRocket.damage) + (int)((float)dataBulletRocket.damage * 0.2f));
+				PlayerPrefs.SetInt("damagerocket", PlayerPrefs.GetInt("damagerocket", dataBulletRocket.damage) + (int)((float)dataBulletRocket.damage * 0.5f));
 				PlayerPrefs.SetInt("capacityrocket", PlayerPrefs.GetInt("capacityrocket", dataPlayer.capacityRocket) + dataPlayer.capacityRocket);
 				ShowDataRocket();
 				PlayerPrefs.SetInt("rocket", PlayerPrefs.GetInt("rocket") + 1);

@@ -48,6 +48,7 @@ public class MovePanelSelectLevel : MonoBehaviour
             case 4:
                 target = posStart - vectorMove * 4;
                 SelectLevel.currentMap = 5;
+                butPreviousMap.SetActive(true);
                 butNextMap.SetActive(false);
                 break;
         }

@@ -178,8 +178,8 @@ public class PlayerController : MonoBehaviour
         playerTargetGun.StartEvent();
         playerMoverment.StartEvent();
         // StopAllEventOfPlayer stopped the mover's coroutines, so the Move loop has to be
-        // restarted here.
-        StartCoroutine(playerMoverment.Move());
+        // restarted here, on the mover, so that the next stop ends it again.
+        playerMoverment.StartCoroutine(playerMoverment.Move());
     }
 
     public void StopAllEventOfPlayer()

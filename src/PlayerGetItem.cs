@@ -108,8 +108,12 @@ public class PlayerGetItem : MonoBehaviour
         playerMoverment.enabled = false;
         playerCheckEnemyBack.enabled = false;
         yield return new WaitForSeconds(3f);
-        // StartAllEventOfPlayer also re-enables the other components, including
-        // playerCheckEnemyBack.
+        // A player who died during the freeze stays stopped. Otherwise StartAllEventOfPlayer also
+        // re-enables the other components, including playerCheckEnemyBack.
+        if (playerHealth.isDead)
+        {
+            yield break;
+        }
         playerMoverment.enabled = true;
         playerController.StartAllEventOfPlayer();
     }

@@ -151,9 +151,9 @@ public class PlayerTargetGun : MonoBehaviour
 
     private void TargetMoveEnd()
     {
-        // The whole loop runs in one call, so a release snaps at once. The last step uses about
-        // 0.96 and never exactly 1.
-        for (float i = 0; i <= 1f; i += 0.08f)
+        // The whole loop runs in one call, so a release snaps at once. The last step is about
+        // 1.04, which Lerp clamps to 1 as in Target3h, so the bones land on the level pose.
+        for (float i = 0; i < 1.08f; i += 0.08f)
         {
             targetRotationBoneBung = Mathf.Lerp(currentRotationBoneBung, 90f, i);
             targetRotationBoneHand = Mathf.Lerp(currentRotationBoneHand, 165f, i);

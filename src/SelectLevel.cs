@@ -256,6 +256,8 @@ public class SelectLevel : MonoBehaviour
                 text_InfoChar.text = "Health: " + dataChar3.health + "\nDamage: 10" + "\nFireRate: " + dataChar3.fireRateAk;
                 break;
         }
+        // The panel opens on the equipped character, so Equip without a tap keeps it.
+        selectChar = charIsSelected;
     }
 
     public void ButNextMap()

@@ -40,6 +40,35 @@ public class EnemyJobTests
         Assert.Same(ObjectPool.instance.transform, enemy.transform.parent);
         Assert.Empty(Engine.errors);
     }
+
+    [Fact]
+    public void Job17_AShotgunSoldierThatFallsOntoAnotherEnemyLandsOnTheGroundAndComesOn()
+    {
+        Play.Level(3);
+        EnemyHealth shotgun = Play.Enemy("EnemyShotGun");
+        EnemyHealth other = Commands.Active<EnemyHealth>().First(e => e != shotgun && e.transform.position.x > 20 && Mathf.Abs(e.transform.position.y - 0.8f) < 0.01f);
+        Vector3 below = other.transform.position;
+        ObjectPool.instance.PoolObject(shotgun.gameObject);
+        ObjectPool.instance.GetObjectForType("EnemyShotGun", true, below + new Vector3(0, 4, 0), Vector3.zero);
+        Assert.True(Play.RunUntil(() => shotgun.GetComponent<Rigidbody2D>().gravityScale == 0, 2), "it lands");
+        Assert.Equal(0.8f, shotgun.transform.position.y, 2);
+        Play.Player.transform.position = below - new Vector3(6, 0, 0);
+        Assert.True(Play.RunUntil(() => shotgun.transform.position.x < below.x - 1, 3), "it walks to the player");
+    }
+
+    [Fact]
+    public void Job17_AParachutistKnifeKilledMidStrikePutsItsKnifeAway()
+    {
+        Play.Level(9);
+        EnemyHealth enemy = Play.Enemy("EnemyParachutistKnife");
+        GameObject box = enemy.GetComponent<EnemyParachutisKnife>().boundingBox;
+        Assert.True(Play.RunUntil(() => enemy.isTouchGround, 20), "it lands");
+        Play.Player.transform.position = new Vector3(enemy.transform.position.x - 1, 0.8f, 0);
+        Assert.True(Play.RunUntil(() => box.activeSelf, 5), "it strikes");
+        enemy.TakeDamage(1000);
+        Assert.True(enemy.isDead);
+        Assert.False(box.activeSelf);
+    }
 }
 
 public class BossJobTests
@@ -72,5 +101,26 @@ public class BossJobTests
         Assert.Contains("end screen: victory", Commands.Show());
         Assert.True(Play.RunUntil(() => boss == null, 5), "the boss is gone");
         Assert.Empty(Engine.errors);
+    }
+
+    [Theory]
+    [InlineData(2)]
+    [InlineData(4)]
+    public void Job18_Boss31StartsNoChemOrJumpAttackWhileItWindsUpABomb(float gap)
+    {
+        Play.Level(14);
+        Play.Player.transform.position = new Vector3(58, 0.8f, 0);
+        Play.Do("stick right", "wait 1", "stick release");
+        Play.Player.transform.position = new Vector3(50, 0.8f, 0);
+        Assert.True(Play.RunUntil(() => Commands.Active<Boss31Control>().Any(), 8), "the boss comes");
+        Boss31Control boss = Play.Find<Boss31Control>();
+        Assert.True(Play.RunUntil(() => boss.isAttacking, 3), "it winds up a bomb");
+        float x = boss.transform.position.x;
+        // During the wind-up the player steps into its chem zone, or further off into its jump zone.
+        Play.Player.transform.position = new Vector3(x - gap, 0.8f, 0);
+        Play.Do("wait 1.5");
+        Assert.True(boss.isAttacking);
+        Assert.Equal(x, boss.transform.position.x, 2);
+        Assert.True(Play.RunUntil(() => Play.Active("boomBoss31") > 0, 2), "the bomb is thrown");
     }
 }

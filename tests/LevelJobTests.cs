@@ -273,17 +273,18 @@ public class LevelJobTests
     }
 
     [Fact]
-    public void Job21_InLevelGunShopSellsOnlyWhenTheCoinsExceedThePrice()
+    public void Job21_InLevelGunShopSellsWhenTheCoinsCoverThePriceAndAddsTheDamageItShows()
     {
         Play.Level(1);
-        PlayerPrefs.SetInt(StringData.coinOfPlayer, 800);
+        PlayerPrefs.SetInt(StringData.coinOfPlayer, 799);
         Play.Do("press GameController.ButUpgrade", "press GameController.ButUpgradeGun");
-        Assert.Equal(800, PlayerPrefs.GetInt(StringData.coinOfPlayer));
-        PlayerPrefs.SetInt(StringData.coinOfPlayer, 1000);
+        Assert.Equal(799, PlayerPrefs.GetInt(StringData.coinOfPlayer));
+        Assert.Contains("text_DamageUp: 8", Commands.Show());
+        PlayerPrefs.SetInt(StringData.coinOfPlayer, 800);
         Play.Do("press GameController.ButUpgradeGun");
         string shown = Commands.Show();
-        Assert.Contains("textCoinPlayer: 200", shown);
-        Assert.Contains("text_damage: 19", shown);
+        Assert.Contains("textCoinPlayer: 0", shown);
+        Assert.Contains("text_damage: 24", shown);
         Assert.Contains("text_PriceUpgradeGun: 1600", shown);
         Play.Do("press GameController.ButNextGun");
         Assert.Contains("text_PriceUpgradeGun: 2500", Commands.Show());

@@ -31,6 +31,13 @@ public class MenuJobTests
         Assert.Contains("map page 1 (x 0)", Commands.Show());
         Assert.False(Menu.but_PreviousMap.activeSelf);
         Assert.True(Menu.but_NextMap.activeSelf);
+
+        // From the last map the way back is open.
+        PlayerPrefs.SetInt(StringData.levelPassed, 21);
+        Reload();
+        Assert.Contains("map page 5 (x -5120)", Commands.Show());
+        Assert.True(Menu.but_PreviousMap.activeSelf);
+        Assert.False(Menu.but_NextMap.activeSelf);
     }
 
     [Fact]
@@ -83,6 +90,11 @@ public class MenuJobTests
         Assert.DoesNotContain("panel_SelectChar", Commands.Show());
         Play.Do("press SelectLevel.ButSelectMap1_Level1", "press SelectLevel.ButStart", "wait 0.2");
         Assert.Equal(6000, Play.Player.startHealth);
+
+        // Back in the menu, Equip without a tap keeps the equipped character.
+        Reload();
+        Play.Do("press SelectLevel.ButSelectChar", "press SelectLevel.ButEquip");
+        Assert.Equal(2, SelectLevel.charIsSelected);
     }
 
     [Fact]

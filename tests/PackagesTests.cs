@@ -41,6 +41,12 @@ public class PackagesTests
         }
         Assert.True(attack.IsComplete);
         Assert.True(Play.Player.currentHealth < Play.Player.startHealth);
+
+        // Killed in the middle of a strike, it puts the knife away.
+        Assert.True(Play.RunUntil(() => box.activeSelf, 2));
+        soldier.TakeDamage(1000);
+        Assert.True(soldier.isDead);
+        Assert.False(box.activeSelf);
     }
 
     [Fact]

@@ -4,23 +4,34 @@ using Xunit;
 public class PhysicsTests
 {
     [Fact]
-    public void KnifeSoldierLandsOnTheGroundThenWalksToThePlayerAndStopsInRange()
+    public void KnifeSoldierFallsOntoTheGroundThenWalksToThePlayerAtOneSpeedAndStopsInRange()
     {
         Play.Level(1);
         EnemyHealth soldier = Play.Enemy("EnemyKnife");
         Rigidbody2D body = soldier.GetComponent<Rigidbody2D>();
+        // Handed out again by the pool high above the ground, it falls under gravity.
+        ObjectPool.instance.PoolObject(soldier.gameObject);
+        ObjectPool.instance.GetObjectForType("EnemyKnife", true, new Vector3(12, 6, 0), Vector3.zero);
         Assert.Equal(5, body.gravityScale);
-        Play.Do("wait 0.5");
+        Play.Do("wait 0.6");
         Assert.Equal(0, body.gravityScale);
         Assert.Equal(0.8f, soldier.transform.position.y, 2);
         Assert.Equal(12, soldier.transform.position.x, 2);
 
         Play.Player.transform.position = new Vector3(5, 0.8f, 0);
-        Play.Do("wait 4");
+        Play.Do("wait 0.6");
+        // Half a second's walk covers the same ground at 50 and at 100 frames a second.
+        float x = soldier.transform.position.x;
+        Engine.Run(0.5f);
+        float walked = x - soldier.transform.position.x;
+        x = soldier.transform.position.x;
+        Engine.Run(0.5f, 0.01f);
+        Assert.Equal(walked, x - soldier.transform.position.x, 1);
+        Play.Do("wait 3");
         // It stops once its centre is within its attack range of the player's near side.
         float range = Assets.enemies["knife"].maxDistanceAttack;
         Assert.InRange(soldier.transform.position.x - 5.4f, -range, range);
-        float x = soldier.transform.position.x;
+        x = soldier.transform.position.x;
         Play.Do("wait 1");
         Assert.Equal(x, soldier.transform.position.x, 2);
     }
