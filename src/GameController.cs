@@ -197,14 +197,13 @@ public class GameController : MonoBehaviour
 		useGrenade = 0;
 		totalCoin = 0;
 		timePlay = 0f;
-		// Delegate.Combine appends a handler. A second Start on another instance would add a
-		// second copy.
-		PlayerController.eventTotalBoomChange = (PlayerController.TotalBoomChange)Delegate.Combine(PlayerController.eventTotalBoomChange, new PlayerController.TotalBoomChange(ShowTotalBoom));
-		PlayerGetItem.eventTotalBoomChange = (PlayerGetItem.TotalBoomChange)Delegate.Combine(PlayerGetItem.eventTotalBoomChange, new PlayerGetItem.TotalBoomChange(ShowTotalBoom));
-		PlayerController.eventPlayerWin = (PlayerController.PlayerWin)Delegate.Combine(PlayerController.eventPlayerWin, new PlayerController.PlayerWin(EndGame));
-		PlayerController.eventCallBoss = (PlayerController.PlayerWin)Delegate.Combine(PlayerController.eventCallBoss, new PlayerController.PlayerWin(CallBoss));
-		PlayerHealth.eventHealthChange = (PlayerHealth.HealthChange)Delegate.Combine(PlayerHealth.eventHealthChange, new PlayerHealth.HealthChange(SetImageHealth));
-		PlayerHealth.eventPlayerDie = (PlayerHealth.PlayerDie)Delegate.Combine(PlayerHealth.eventPlayerDie, new PlayerHealth.PlayerDie(EndGame));
+		// += appends a handler. A second Start on another instance would add a second copy.
+		PlayerController.eventTotalBoomChange += ShowTotalBoom;
+		PlayerGetItem.eventTotalBoomChange += ShowTotalBoom;
+		PlayerController.eventPlayerWin += EndGame;
+		PlayerController.eventCallBoss += CallBoss;
+		PlayerHealth.eventHealthChange += SetImageHealth;
+		PlayerHealth.eventPlayerDie += EndGame;
 	}
 
 	private void Update()
@@ -323,14 +322,13 @@ public class GameController : MonoBehaviour
 
 	private void StopEvent()
 	{
-		// Delegate.Remove matches by target and method, so a new delegate wrapping the same method
-		// removes the one added in Start.
-		PlayerController.eventTotalBoomChange = (PlayerController.TotalBoomChange)Delegate.Remove(PlayerController.eventTotalBoomChange, new PlayerController.TotalBoomChange(ShowTotalBoom));
-		PlayerGetItem.eventTotalBoomChange = (PlayerGetItem.TotalBoomChange)Delegate.Remove(PlayerGetItem.eventTotalBoomChange, new PlayerGetItem.TotalBoomChange(ShowTotalBoom));
-		PlayerController.eventPlayerWin = (PlayerController.PlayerWin)Delegate.Remove(PlayerController.eventPlayerWin, new PlayerController.PlayerWin(EndGame));
-		PlayerHealth.eventHealthChange = (PlayerHealth.HealthChange)Delegate.Remove(PlayerHealth.eventHealthChange, new PlayerHealth.HealthChange(SetImageHealth));
-		PlayerHealth.eventPlayerDie = (PlayerHealth.PlayerDie)Delegate.Remove(PlayerHealth.eventPlayerDie, new PlayerHealth.PlayerDie(EndGame));
-		PlayerController.eventCallBoss = (PlayerController.PlayerWin)Delegate.Remove(PlayerController.eventCallBoss, new PlayerController.PlayerWin(CallBoss));
+		// -= matches by target and method, so it removes the handler added in Start.
+		PlayerController.eventTotalBoomChange -= ShowTotalBoom;
+		PlayerGetItem.eventTotalBoomChange -= ShowTotalBoom;
+		PlayerController.eventPlayerWin -= EndGame;
+		PlayerHealth.eventHealthChange -= SetImageHealth;
+		PlayerHealth.eventPlayerDie -= EndGame;
+		PlayerController.eventCallBoss -= CallBoss;
 	}
 
 	private void ShowCondition()
