@@ -228,7 +228,7 @@ public class GameController : MonoBehaviour
 	private void SetImageHealth()
 	{
 		// Float division gives a 0..1 fill. For example, 30 of 120 health gives 0.25.
-		imgHealth.fillAmount = (float)playerHealth.currentHealth / (float)playerHealth.startHealth;
+		imgHealth.fillAmount = (float)playerHealth.currentHealth / playerHealth.startHealth;
 	}
 
 	public void ShowTotalBoom()
@@ -346,8 +346,8 @@ public class GameController : MonoBehaviour
 		{
 			// Converts kills to a percentage of the level's enemy total. For example, 15 of 20
 			// enemies gives 75.
-			float num = (float)totalEnemyDie / (float)ControlCondition.condition_totalEnemy * 100f;
-			if (num >= ControlCondition.condition_PercentKillEnemy && !playerHealth.isDead)
+			float percentKilled = (float)totalEnemyDie / ControlCondition.condition_totalEnemy * 100f;
+			if (percentKilled >= ControlCondition.condition_PercentKillEnemy && !playerHealth.isDead)
 			{
 				img_Condition1.sprite = sprite_Complete;
 				numberStarShow++;
@@ -433,8 +433,8 @@ public class GameController : MonoBehaviour
 		{
 			// Uses a strict greater-than test, so health exactly at the required percent does not
 			// earn the star.
-			float num2 = (float)playerHealth.currentHealth / (float)playerHealth.startHealth * 100f;
-			if (num2 > ControlCondition.condition_PercentHealth && !playerHealth.isDead)
+			float percentHealth = (float)playerHealth.currentHealth / playerHealth.startHealth * 100f;
+			if (percentHealth > ControlCondition.condition_PercentHealth && !playerHealth.isDead)
 			{
 				img_Condition3.sprite = sprite_Complete;
 				numberStarShow++;
@@ -492,8 +492,8 @@ public class GameController : MonoBehaviour
 	/// </summary>
 	private void PoolAllObject()
 	{
-		GameObject gameObject = GameObject.Find("ObjectPool");
-		foreach (Transform item in gameObject.transform)
+		GameObject objectPool = GameObject.Find("ObjectPool");
+		foreach (Transform item in objectPool.transform)
 		{
 			ObjectPool.instance.PoolObject(item.gameObject);
 		}
@@ -507,40 +507,39 @@ public class GameController : MonoBehaviour
 	public string GetStringDateTime(float duration)
 	{
 		TimeSpan timeSpan = TimeSpan.FromSeconds(duration);
-		string text = string.Empty;
-		string text2 = string.Empty;
-		string text3 = string.Empty;
-		string text4 = string.Empty;
+		string textDays = string.Empty;
+		string textHours = string.Empty;
+		string textMinutes = string.Empty;
+		string textSeconds = string.Empty;
 		int seconds = timeSpan.Seconds;
 		int minutes = timeSpan.Minutes;
 		int hours = timeSpan.Hours;
 		int days = timeSpan.Days;
 		if (days > 0)
 		{
-			text = days + ": ";
+			textDays = days + ": ";
 		}
 		if (hours > 0)
 		{
-			text2 = hours + ": ";
+			textHours = hours + ": ";
 		}
 		if (minutes != 0)
 		{
-			text3 = minutes + ": ";
+			textMinutes = minutes + ": ";
 		}
 		if (seconds < 10)
 		{
-			text4 = "0" + seconds;
+			textSeconds = "0" + seconds;
 		}
 		else
 		{
-			text4 = seconds + string.Empty;
+			textSeconds = seconds.ToString();
 		}
 		if (minutes == 0)
 		{
-			text3 = "00: ";
+			textMinutes = "00: ";
 		}
-		string result = text + text2 + text3 + text4;
-		return result;
+		return textDays + textHours + textMinutes + textSeconds;
 	}
 
 	/// <summary>
@@ -758,7 +757,7 @@ public class GameController : MonoBehaviour
 				textCoinPlayer.text = PlayerPrefs.GetInt("coinofplayer").ToString();
 				// Each upgrade adds half the base damage, truncated to an integer, as the panel
 				// shows. A base of 10 grows 10, 15, 20.
-				PlayerPrefs.SetInt("damage3pow", PlayerPrefs.GetInt("damage3pow", dataBullet3pow.damage) + (int)((float)dataBullet3pow.damage * 0.5f));
+				PlayerPrefs.SetInt("damage3pow", PlayerPrefs.GetInt("damage3pow", dataBullet3pow.damage) + (int)(dataBullet3pow.damage * 0.5f));
 				// Each upgrade adds one base capacity. A base of 30 grows 30, 60, 90.
 				PlayerPrefs.SetInt("capacity3pow", PlayerPrefs.GetInt("capacity3pow", dataPlayer.capacity3Pow) + dataPlayer.capacity3Pow);
 				ShowData3Pow();
@@ -772,7 +771,7 @@ public class GameController : MonoBehaviour
 			{
 				PlayerPrefs.SetInt("coinofplayer", coinOfPlayer - priceUpgradeGunLaze);
 				textCoinPlayer.text = PlayerPrefs.GetInt("coinofplayer").ToString();
-				PlayerPrefs.SetInt("damagelaze", PlayerPrefs.GetInt("damagelaze", dataBulletLaze.damage) + (int)((float)dataBulletLaze.damage * 0.5f));
+				PlayerPrefs.SetInt("damagelaze", PlayerPrefs.GetInt("damagelaze", dataBulletLaze.damage) + (int)(dataBulletLaze.damage * 0.5f));
 				PlayerPrefs.SetInt("capacitylaze", PlayerPrefs.GetInt("capacitylaze", dataPlayer.capacityLaze) + dataPlayer.capacityLaze);
 				ShowDataLaze();
 				PlayerPrefs.SetInt("laze", PlayerPrefs.GetInt("laze") + 1);
@@ -785,7 +784,7 @@ public class GameController : MonoBehaviour
 			{
 				PlayerPrefs.SetInt("coinofplayer", coinOfPlayer - priceUpgradeGunRocket);
 				textCoinPlayer.text = PlayerPrefs.GetInt("coinofplayer").ToString();
-				PlayerPrefs.SetInt("damagerocket", PlayerPrefs.GetInt("damagerocket", dataBulletRocket.damage) + (int)((float)dataBulletRocket.damage * 0.5f));
+				PlayerPrefs.SetInt("damagerocket", PlayerPrefs.GetInt("damagerocket", dataBulletRocket.damage) + (int)(dataBulletRocket.damage * 0.5f));
 				PlayerPrefs.SetInt("capacityrocket", PlayerPrefs.GetInt("capacityrocket", dataPlayer.capacityRocket) + dataPlayer.capacityRocket);
 				ShowDataRocket();
 				PlayerPrefs.SetInt("rocket", PlayerPrefs.GetInt("rocket") + 1);
@@ -805,13 +804,13 @@ public class GameController : MonoBehaviour
 		if (PlayerPrefs.GetInt("damage3pow") < dataBullet3pow.damage * 3)
 		{
 			text_damage.text = PlayerPrefs.GetInt("damage3pow", dataBullet3pow.damage).ToString();
-			text_DamageUp.text = ((int)((float)dataBullet3pow.damage * 0.5f)).ToString();
+			text_DamageUp.text = ((int)(dataBullet3pow.damage * 0.5f)).ToString();
 			text_FireRate.text = "Max";
 			text_Capacity.text = PlayerPrefs.GetInt("capacity3pow", dataPlayer.capacity3Pow).ToString();
 			text_CapacityUp.text = dataPlayer.capacity3Pow.ToString();
 			// The damage bar starts at 0.2 at base damage and moves 0.2 per half-base of extra
 			// damage. With a base of 10, a damage of 12 gives 0.2 + (2.4 - 2) * 0.2 = 0.28.
-			img_Damage.fillAmount = 0.2f + ((float)PlayerPrefs.GetInt("damage3pow", dataBullet3pow.damage) / ((float)dataBullet3pow.damage * 0.5f) - 2f) * 0.2f;
+			img_Damage.fillAmount = 0.2f + (PlayerPrefs.GetInt("damage3pow", dataBullet3pow.damage) / (dataBullet3pow.damage * 0.5f) - 2f) * 0.2f;
 			// Integer division is used here, so the bar moves only at whole multiples of base
 			// capacity. A capacity of 60 with a base of 30 gives 0.4.
 			img_Capacity.fillAmount = 0.2f + (PlayerPrefs.GetInt("capacity3pow", dataPlayer.capacity3Pow) / dataPlayer.capacity3Pow - 1) * 0.2f;
@@ -839,11 +838,11 @@ public class GameController : MonoBehaviour
 		if (PlayerPrefs.GetInt("damagelaze") < dataBulletLaze.damage * 3)
 		{
 			text_damage.text = PlayerPrefs.GetInt("damagelaze", dataBulletLaze.damage).ToString();
-			text_DamageUp.text = ((int)((float)dataBulletLaze.damage * 0.5f)).ToString();
+			text_DamageUp.text = ((int)(dataBulletLaze.damage * 0.5f)).ToString();
 			text_FireRate.text = "Max";
 			text_Capacity.text = PlayerPrefs.GetInt("capacitylaze", dataPlayer.capacityLaze).ToString();
 			text_CapacityUp.text = dataPlayer.capacityLaze.ToString();
-			img_Damage.fillAmount = 0.2f + ((float)PlayerPrefs.GetInt("damagelaze", dataBulletLaze.damage) / ((float)dataBulletLaze.damage * 0.5f) - 2f) * 0.2f;
+			img_Damage.fillAmount = 0.2f + (PlayerPrefs.GetInt("damagelaze", dataBulletLaze.damage) / (dataBulletLaze.damage * 0.5f) - 2f) * 0.2f;
 			img_Capacity.fillAmount = 0.2f + (PlayerPrefs.GetInt("capacitylaze", dataPlayer.capacityLaze) / dataPlayer.capacityLaze - 1) * 0.2f;
 			img_DamageUp.gameObject.SetActive(true);
 			img_CapacityUp.gameObject.SetActive(true);
@@ -869,11 +868,11 @@ public class GameController : MonoBehaviour
 		if (PlayerPrefs.GetInt("damagerocket") < dataBulletRocket.damage * 3)
 		{
 			text_damage.text = PlayerPrefs.GetInt("damagerocket", dataBulletRocket.damage).ToString();
-			text_DamageUp.text = ((int)((float)dataBulletRocket.damage * 0.5f)).ToString();
+			text_DamageUp.text = ((int)(dataBulletRocket.damage * 0.5f)).ToString();
 			text_FireRate.text = "Max";
 			text_Capacity.text = PlayerPrefs.GetInt("capacityrocket", dataPlayer.capacityRocket).ToString();
 			text_CapacityUp.text = dataPlayer.capacityRocket.ToString();
-			img_Damage.fillAmount = 0.2f + ((float)PlayerPrefs.GetInt("damagerocket", dataBulletRocket.damage) / ((float)dataBulletRocket.damage * 0.5f) - 2f) * 0.2f;
+			img_Damage.fillAmount = 0.2f + (PlayerPrefs.GetInt("damagerocket", dataBulletRocket.damage) / (dataBulletRocket.damage * 0.5f) - 2f) * 0.2f;
 			img_Capacity.fillAmount = 0.2f + (PlayerPrefs.GetInt("capacityrocket", dataPlayer.capacityRocket) / dataPlayer.capacityRocket - 1) * 0.2f;
 			img_DamageUp.gameObject.SetActive(true);
 			img_CapacityUp.gameObject.SetActive(true);
@@ -967,7 +966,6 @@ public class GameController : MonoBehaviour
 	/// </summary>
 	public static void SpawnItem(Vector3 posSpawn, bool dieByKnife)
 	{
-		Vector3 position = posSpawn;
 		totalEnemyDie++;
 		if (dieByKnife)
 		{
@@ -977,35 +975,35 @@ public class GameController : MonoBehaviour
 		{
 			// Random.Range with integer arguments excludes the maximum, so this picks item type 1
 			// to 4. Type 5 is given only on every 11th kill.
-			int num = UnityEngine.Random.Range(1, 5);
-			GameObject objectForType = ObjectPool.instance.GetObjectForType("Item", false, position, Vector3.zero);
+			int typeItem = UnityEngine.Random.Range(1, 5);
+			GameObject item = ObjectPool.instance.GetObjectForType("Item", false, posSpawn, Vector3.zero);
 			// The pool can return null, and that case is skipped.
-			if (objectForType != null)
+			if (item != null)
 			{
-				objectForType.GetComponent<ItemControl>().typeItem = num;
-				objectForType.GetComponent<ItemControl>().SetTypeItem();
+				item.GetComponent<ItemControl>().typeItem = typeItem;
+				item.GetComponent<ItemControl>().SetTypeItem();
 			}
 		}
 		if (totalEnemyDie % 11 == 0)
 		{
-			GameObject objectForType2 = ObjectPool.instance.GetObjectForType("Item", false, position, Vector3.zero);
-			if (objectForType2 != null)
+			GameObject healItem = ObjectPool.instance.GetObjectForType("Item", false, posSpawn, Vector3.zero);
+			if (healItem != null)
 			{
-				objectForType2.GetComponent<ItemControl>().typeItem = 5;
-				objectForType2.GetComponent<ItemControl>().SetTypeItem();
+				healItem.GetComponent<ItemControl>().typeItem = 5;
+				healItem.GetComponent<ItemControl>().SetTypeItem();
 			}
 		}
 		if (totalEnemyDie % 5 == 0)
 		{
-			ObjectPool.instance.GetObjectForType("Item_Vang", false, position, Vector3.zero);
+			ObjectPool.instance.GetObjectForType("Item_Vang", false, posSpawn, Vector3.zero);
 		}
 		if (totalEnemyDie % 3 == 0)
 		{
-			ObjectPool.instance.GetObjectForType("Item_Bac", false, position, Vector3.zero);
+			ObjectPool.instance.GetObjectForType("Item_Bac", false, posSpawn, Vector3.zero);
 		}
 		if (totalEnemyDie % 2 == 0)
 		{
-			ObjectPool.instance.GetObjectForType("Item_Dong", false, position, Vector3.zero);
+			ObjectPool.instance.GetObjectForType("Item_Dong", false, posSpawn, Vector3.zero);
 		}
 	}
 }
