@@ -141,7 +141,7 @@ public class EnemyShotGun : MonoBehaviour {
     IEnumerator FindPlayer () {
         // A box cast with zero distance only reports a collider on layerMask that overlaps the box
         // around the enemy.
-        hitPlayer = Physics2D.BoxCast ((Vector2) myTransform.position, dataEnemyShotGun.sizeBox, 0, Vector2.zero, 0, (int) layerMask);
+        hitPlayer = Physics2D.BoxCast (myTransform.position, dataEnemyShotGun.sizeBox, 0, Vector2.zero, 0, layerMask);
         if (hitPlayer) {
             // The sign gives the side. A negative value means the player is to the left, which is
             // shown with FlipX true.
@@ -199,7 +199,7 @@ public class EnemyShotGun : MonoBehaviour {
     }
 
     IEnumerator FindPlayerWhenHigh () {
-        hitPlayer = Physics2D.BoxCast ((Vector2) myTransform.position, dataEnemyShotGun.sizeBox, 0, Vector2.zero, 0, (int) layerMask);
+        hitPlayer = Physics2D.BoxCast (myTransform.position, dataEnemyShotGun.sizeBox, 0, Vector2.zero, 0, layerMask);
         if (hitPlayer) {
             distance = hitPlayer.point.x - myTransform.position.x;
             if (distance < 0) {

@@ -7,6 +7,6 @@ public class HideObject : MonoBehaviour
 {
 	public void Hide()
 	{
-		base.gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 	}
 }
