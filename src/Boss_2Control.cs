@@ -214,9 +214,9 @@ public class Boss_2Control : MonoBehaviour {
 
             for (int i = 0; i < 5; i++)
             {
-                TrackEntry trackShoot1 = animationState.SetAnimation(1, shoot2, false);
-                trackShoot1.AttachmentThreshold = 0.2f;
-                trackShoot1.MixDuration = 0f;
+                TrackEntry trackShoot2 = animationState.SetAnimation(1, shoot2, false);
+                trackShoot2.AttachmentThreshold = 0.2f;
+                trackShoot2.MixDuration = 0f;
                 TrackEntry emtry = animationState.AddEmptyAnimation(1, 0.2f, 0.1f);
                 emtry.AttachmentThreshold = 0.2f;
                 animationState.SetAnimation(0, fly, true);
@@ -257,9 +257,9 @@ public class Boss_2Control : MonoBehaviour {
             // From the right point, three single-bullet volleys fire at ±135 degrees.
             for (int i = 0; i < 3; i++)
             {
-                TrackEntry trackShoot1 = animationState.SetAnimation(1, shoot2, false);
-                trackShoot1.AttachmentThreshold = 0.2f;
-                trackShoot1.MixDuration = 0f;
+                TrackEntry trackShoot2 = animationState.SetAnimation(1, shoot2, false);
+                trackShoot2.AttachmentThreshold = 0.2f;
+                trackShoot2.MixDuration = 0f;
                 TrackEntry emtry = animationState.AddEmptyAnimation(1, 0.2f, 0.1f);
                 emtry.AttachmentThreshold = 0.2f;
                 animationState.SetAnimation(0, fly, true);

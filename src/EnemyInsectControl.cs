@@ -126,9 +126,9 @@ public class EnemyInsectControl : MonoBehaviour
                 rota.y = 0;
                 for (int i = 0; i < 5; i++)
                 {
-                    TrackEntry track_knife = animationState.SetAnimation(2, attack, false);
-                    track_knife.AttachmentThreshold = 0.3f;
-                    track_knife.MixDuration = 0f;
+                    TrackEntry track_attack = animationState.SetAnimation(2, attack, false);
+                    track_attack.AttachmentThreshold = 0.3f;
+                    track_attack.MixDuration = 0f;
                     TrackEntry empty_animation = animationState.AddEmptyAnimation(1, 0.3f, 0.1f);
                     empty_animation.AttachmentThreshold = 0.3f;
                     GameObject bulletObject = ObjectPool.instance.GetObjectForType("BulletEnemyInsect", false, posSpawnBullet, new Vector3(0, 0, rotationZ));

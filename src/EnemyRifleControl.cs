@@ -231,9 +231,9 @@ public class EnemyRifleControl : MonoBehaviour
         {
             // Track 1 overlays the shot on the track-0 idle or run, then fades back to empty over
             // 0.5 s.
-            TrackEntry trackIdle = animationState.SetAnimation(1, attack, false);
-            trackIdle.AttachmentThreshold = 1;
-            trackIdle.MixDuration = 0;
+            TrackEntry trackAttack = animationState.SetAnimation(1, attack, false);
+            trackAttack.AttachmentThreshold = 1;
+            trackAttack.MixDuration = 0;
 
             TrackEntry trackEmty = animationState.AddEmptyAnimation(1, 0.5f, 0.1f);
             trackEmty.AttachmentThreshold = 1;

@@ -119,9 +119,9 @@ public class EnemyRocketControl : MonoBehaviour
     {
         if (inScene)
         {
-            TrackEntry trackIdle = animationState.SetAnimation(1, attack, false);
-            trackIdle.AttachmentThreshold = 1;
-            trackIdle.MixDuration = 0;
+            TrackEntry trackAttack = animationState.SetAnimation(1, attack, false);
+            trackAttack.AttachmentThreshold = 1;
+            trackAttack.MixDuration = 0;
 
             TrackEntry trackEmty = animationState.AddEmptyAnimation(1, 0.5f, 0.1f);
             trackEmty.AttachmentThreshold = 1;

@@ -287,11 +287,11 @@ public class PlayerController : MonoBehaviour
         {
             // Track 2 plays the throw over the other tracks without mixing. Track 1 is then faded
             // to empty after 0.5 s.
-            Spine.TrackEntry tE =  animationState.SetAnimation(2, animAttackBoom, false);
-            tE.AttachmentThreshold = 0.5f;
-            tE.MixDuration = 0;
-            Spine.TrackEntry eE =  animationState.AddEmptyAnimation(1, 0.5f, 0.1f);
-            eE.AttachmentThreshold = 1f;
+            Spine.TrackEntry trackAttackBoom =  animationState.SetAnimation(2, animAttackBoom, false);
+            trackAttackBoom.AttachmentThreshold = 0.5f;
+            trackAttackBoom.MixDuration = 0;
+            Spine.TrackEntry trackEmpty =  animationState.AddEmptyAnimation(1, 0.5f, 0.1f);
+            trackEmpty.AttachmentThreshold = 1f;
             PlayerPrefs.SetInt("totalBoom", PlayerPrefs.GetInt("totalBoom") - 1);
             if(eventTotalBoomChange != null)
             {
