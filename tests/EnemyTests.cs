@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class EnemyJobTests
+public class EnemyTests
 {
     [Theory]
     [InlineData("knife", 1, 2)]
@@ -15,7 +15,7 @@ public class EnemyJobTests
     [InlineData("parachutist", 4, 4)]
     [InlineData("parachutistKnife", 9, 2)]
     [InlineData("parachutistGrenade", 9, 3)]
-    public void Job17_EachEnemyComesInFindsThePlayerHurtsItAndDies(string kind, int level, float gap)
+    public void EachEnemyComesInFindsThePlayerHurtsItAndDies(string kind, int level, float gap)
     {
         Play.Level(level);
         EnemyHealth enemy = Commands.Active<EnemyHealth>().First(e => e.name == Assets.enemies[kind].name);
@@ -42,7 +42,7 @@ public class EnemyJobTests
     }
 
     [Fact]
-    public void Job17_AShotgunSoldierThatFallsOntoAnotherEnemyLandsOnTheGroundAndComesOn()
+    public void AShotgunSoldierThatFallsOntoAnotherEnemyLandsOnTheGroundAndComesOn()
     {
         Play.Level(3);
         EnemyHealth shotgun = Play.Enemy("EnemyShotGun");
@@ -57,7 +57,7 @@ public class EnemyJobTests
     }
 
     [Fact]
-    public void Job17_AParachutistKnifeKilledMidStrikePutsItsKnifeAway()
+    public void AParachutistKnifeKilledMidStrikePutsItsKnifeAway()
     {
         Play.Level(9);
         EnemyHealth enemy = Play.Enemy("EnemyParachutistKnife");
@@ -71,14 +71,14 @@ public class EnemyJobTests
     }
 }
 
-public class BossJobTests
+public class BossTests
 {
     [Theory]
     [InlineData(5, "Boss1")]
     [InlineData(10, "Boss2")]
     [InlineData(14, "Boss31")]
     [InlineData(15, "Boss32")]
-    public void Job18_TheVictoryTriggerCallsTheBossWhoFightsAndWhoseDeathWinsTheLevel(int level, string name)
+    public void TheVictoryTriggerCallsTheBossWhoFightsAndWhoseDeathWinsTheLevel(int level, string name)
     {
         Play.Level(level);
         GameController controller = Play.Find<GameController>();
@@ -106,7 +106,7 @@ public class BossJobTests
     [Theory]
     [InlineData(2)]
     [InlineData(4)]
-    public void Job18_Boss31StartsNoChemOrJumpAttackWhileItWindsUpABomb(float gap)
+    public void Boss31StartsNoChemOrJumpAttackWhileItWindsUpABomb(float gap)
     {
         Play.Level(14);
         Play.Player.transform.position = new Vector3(58, 0.8f, 0);

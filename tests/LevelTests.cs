@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class LevelJobTests
+public class LevelTests
 {
     /// <summary>
     /// Drops a pick-up of that type where the player stands; the player takes it next frame.
@@ -23,7 +23,7 @@ public class LevelJobTests
     }
 
     [Fact]
-    public void Job9_HudShowsTimeProgressHealthGrenadesAndAmmo()
+    public void HudShowsTimeProgressHealthGrenadesAndAmmo()
     {
         Play.Level(1);
         Play.Do("wait 5", "stick right", "wait 1");
@@ -38,7 +38,7 @@ public class LevelJobTests
     }
 
     [Fact]
-    public void Job10_JoystickMovesFacesAimsSitsAndStops()
+    public void JoystickMovesFacesAimsSitsAndStops()
     {
         Play.Level(1);
         SkeletonAnimation skeleton = Play.Player.GetComponent<SkeletonAnimation>();
@@ -59,7 +59,7 @@ public class LevelJobTests
     }
 
     [Fact]
-    public void Job11_JumpRisesAndLandsBackOnTheGround()
+    public void JumpRisesAndLandsBackOnTheGround()
     {
         Play.Level(1);
         Play.Do("press GameController.Jump", "wait 0.5");
@@ -71,7 +71,7 @@ public class LevelJobTests
     }
 
     [Fact]
-    public void Job12_LaserHitsEnemiesAndBarriersAndRocketsFlyThreeAtATime()
+    public void LaserHitsEnemiesAndBarriersAndRocketsFlyThreeAtATime()
     {
         Play.Level(1);
         EnemyHealth enemy = Play.Alone(Play.Enemy("EnemyRifle"));
@@ -93,7 +93,7 @@ public class LevelJobTests
     }
 
     [Fact]
-    public void Job13_GunsCycleBothWaysAndTheLaserTurnsOff()
+    public void GunsCycleBothWaysAndTheLaserTurnsOff()
     {
         Play.Level(1);
         PlayerController controller = Play.Find<PlayerController>();
@@ -115,7 +115,7 @@ public class LevelJobTests
     }
 
     [Fact]
-    public void Job14_GrenadeThrowsLowerTheSavedCountUntilNoneAreLeft()
+    public void GrenadeThrowsLowerTheSavedCountUntilNoneAreLeft()
     {
         Play.Level(1);
         Play.Do("press GameController.TryAttackBoom", "wait 0.5");
@@ -130,7 +130,7 @@ public class LevelJobTests
     }
 
     [Fact]
-    public void Job15_PickUpsRefillGunsAddGrenadesHealGiveCoinsAndTheBossBombFreezes()
+    public void PickUpsRefillGunsAddGrenadesHealGiveCoinsAndTheBossBombFreezes()
     {
         Play.Level(1);
         PlayerShoot shoot = Play.Find<PlayerShoot>();
@@ -175,7 +175,7 @@ public class LevelJobTests
     }
 
     [Fact]
-    public void Job15_ALevelPlayedToItsEighthAndEleventhKillsDropsAnItemAndTheHeal()
+    public void ALevelPlayedToItsEighthAndEleventhKillsDropsAnItemAndTheHeal()
     {
         Play.Level(1);
         Play.Do("stick right", "wait 1.5", "stick release");
@@ -200,7 +200,7 @@ public class LevelJobTests
     }
 
     [Fact]
-    public void Job16_PlayerDiesOfTheDamageAndTheLevelEndsInDefeat()
+    public void PlayerDiesOfTheDamageAndTheLevelEndsInDefeat()
     {
         Play.Level(1);
         EnemyHealth rifle = Play.Enemy("EnemyRifle");
@@ -218,7 +218,7 @@ public class LevelJobTests
     }
 
     [Fact]
-    public void Job19_WinningTheLevelScoresItsGoalsPaysTheBonusAndOpensTheNextLevel()
+    public void WinningTheLevelScoresItsGoalsPaysTheBonusAndOpensTheNextLevel()
     {
         Play.Level(1);
         Play.Player.transform.position = new Vector3(58, 0.8f, 0);
@@ -237,7 +237,7 @@ public class LevelJobTests
     [Theory]
     [InlineData(true, "sprite_Complete")]
     [InlineData(false, "sprite_Fail")]
-    public void Job19_Level12sHostageGoalIsMetOnlyByJumpingUpToTheHostage(bool jump, string goal)
+    public void Level12sHostageGoalIsMetOnlyByJumpingUpToTheHostage(bool jump, string goal)
     {
         Play.Level(12);
         Play.Do("stick right", "wait 9.5", jump ? "press GameController.Jump" : "", "wait 1.5");
@@ -248,7 +248,7 @@ public class LevelJobTests
     }
 
     [Fact]
-    public void Job20_PauseFreezesTheLevelAndTheButtonsLeaveOrRestartIt()
+    public void PauseFreezesTheLevelAndTheButtonsLeaveOrRestartIt()
     {
         Play.Level(1);
         Play.Do("wait 2", "press GameController.PauseGame", "wait 3");
@@ -273,7 +273,7 @@ public class LevelJobTests
     }
 
     [Fact]
-    public void Job21_InLevelGunShopSellsWhenTheCoinsCoverThePriceAndAddsTheDamageItShows()
+    public void InLevelGunShopSellsWhenTheCoinsCoverThePriceAndAddsTheDamageItShows()
     {
         Play.Level(1);
         PlayerPrefs.SetInt(StringData.coinOfPlayer, 799);
@@ -295,7 +295,7 @@ public class LevelJobTests
     }
 
     [Fact]
-    public void Job22_ArrowBobsThirtyUnitsDownAndBackAndHideObjectHidesItsObject()
+    public void ArrowBobsThirtyUnitsDownAndBackAndHideObjectHidesItsObject()
     {
         Play.Level(1);
         Transform arrow = Play.Named("arrow").transform;

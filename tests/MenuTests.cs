@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class MenuJobTests
+public class MenuTests
 {
     private static SelectLevel Menu => Play.Find<SelectLevel>();
 
@@ -15,7 +15,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job1_MapPagesOpenOnTheFurthestMapAndSlideAPageAtATime()
+    public void MapPagesOpenOnTheFurthestMapAndSlideAPageAtATime()
     {
         Play.Menu();
         PlayerPrefs.SetInt(StringData.levelPassed, 8);
@@ -41,7 +41,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job2_ReachedLevelsLightUpAndALevelButtonShowsItsGoals()
+    public void ReachedLevelsLightUpAndALevelButtonShowsItsGoals()
     {
         Play.Menu();
         PlayerPrefs.SetInt(StringData.levelPassed, 6);
@@ -59,7 +59,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job3_StartShowsTheLoadingBarThenLoadsTheLevel()
+    public void StartShowsTheLoadingBarThenLoadsTheLevel()
     {
         Play.Menu();
         Play.Do("press SelectLevel.ButSelectMap1_Level2", "press SelectLevel.ButStart", "wait 0.04");
@@ -72,7 +72,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job4_LockedCharactersKeepTheOldChoiceAndAnUnlockedOneIsEquipped()
+    public void LockedCharactersKeepTheOldChoiceAndAnUnlockedOneIsEquipped()
     {
         Play.Menu();
         Play.Do("press SelectLevel.ButSelectChar", "press SelectLevel.ButChar3");
@@ -98,7 +98,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job5_GunShopSellsUpgradesUntilTheGunIsMaxedAndNeedsTheCoins()
+    public void GunShopSellsUpgradesUntilTheGunIsMaxedAndNeedsTheCoins()
     {
         Play.Menu();
         Play.Do("press SelectLevel.ButUpgrade", "press SelectLevel.ButUpgradeGun");
@@ -129,7 +129,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job6_SettingsTurnTheMusicAndTheEffectsOffAndOn()
+    public void SettingsTurnTheMusicAndTheEffectsOffAndOn()
     {
         Play.Menu();
         Play.Do("press SelectLevel.ButSetting", "press SelectLevel.ButControlSound", "press SelectLevel.ButControlSoundEffect");
@@ -144,7 +144,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job7_FreeGiftNeedsAConnectionThenPlaysTheVideoAndWaitsTwoHours()
+    public void FreeGiftNeedsAConnectionThenPlaysTheVideoAndWaitsTwoHours()
     {
         Play.Menu();
         Play.Do("press SelectLevel.ButReciveGift", "press SelectLevel.ButFreeGift");
@@ -158,7 +158,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job8_BannerShowsOnALanConnectionAndHidesOnStartOrBack()
+    public void BannerShowsOnALanConnectionAndHidesOnStartOrBack()
     {
         Play.Menu();
         Assert.Contains("banner hidden", Commands.Show());
