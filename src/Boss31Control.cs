@@ -253,7 +253,7 @@ public class Boss31Control : MonoBehaviour
 				// Bone coordinates are local to the skeleton and are converted to world space for
 				// the spawn point.
 				Vector3 posSpawnBoom = skeletonAnimation.transform.TransformPoint (new Vector3 (boneBoom.WorldX, boneBoom.WorldY, 0));
-				GameObject boomObject = ObjectPool.instance.GetObjectForType ("boomBoss31", false, posSpawnBoom, new Vector3 (0, 0, 0));
+				GameObject boomObject = ObjectPool.instance.GetObjectForType ("boomBoss31", false, posSpawnBoom, Vector3.zero);
 				// The distance is measured again because the player may have moved during the 2.5
 				// second wind-up.
 				distance = playerTransform.position.x - transform.position.x;
@@ -274,7 +274,7 @@ public class Boss31Control : MonoBehaviour
 				currentAnimation = boomHash;
 				yield return new WaitForSeconds (0.5f);
 				Vector3 posSpawnBoom = skeletonAnimation.transform.TransformPoint (new Vector3 (boneBoom.WorldX, boneBoom.WorldY, 0));
-				GameObject boomObject = ObjectPool.instance.GetObjectForType ("boomBoss31", false, posSpawnBoom, new Vector3 (0, 0, 0));
+				GameObject boomObject = ObjectPool.instance.GetObjectForType ("boomBoss31", false, posSpawnBoom, Vector3.zero);
 				distance = playerTransform.position.x - transform.position.x;
 				boomObject.GetComponent<Rigidbody2D> ().AddForce (new Vector2 (force * distance, 0f));
 				yield return new WaitForSpineAnimationComplete (animationState.GetCurrent (0));

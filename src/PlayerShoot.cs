@@ -383,7 +383,7 @@ public class PlayerShoot : MonoBehaviour
     /// </summary>
     private void Rotate3h()
     {
-        rotationBullet = new Vector3(0, 0, 0);
+        rotationBullet = Vector3.zero;
     }
 
     private void Rotate2h()
@@ -411,7 +411,7 @@ public class PlayerShoot : MonoBehaviour
     /// </summary>
     private void RotateMoveEnd()
     {
-        if (!skeleton.FlipX) rotationBullet = new Vector3(0, 0, 0);
+        if (!skeleton.FlipX) rotationBullet = Vector3.zero;
         else rotationBullet = new Vector3(0, 0, 180);
     }
 }
