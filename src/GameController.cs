@@ -273,7 +273,7 @@ public class GameController : MonoBehaviour
 		objectWarning.SetActive(true);
 		yield return new WaitForSeconds(4f);
 		healthBoss.SetActive(true);
-		bossObject = UnityEngine.Object.Instantiate(boss, boss.transform.position, boss.transform.rotation);
+		bossObject = Instantiate(boss, boss.transform.position, boss.transform.rotation);
 		// The boss's death ends the level through the player controller. Its damage events drive
 		// the boss health bar.
 		bossObject.GetComponent<EnemyHealth>().eventEnemyDead += playerController.EndGameWin;
